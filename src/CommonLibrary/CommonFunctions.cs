@@ -216,7 +216,7 @@ namespace SolriLia.CommonLibrary
     /// <summary>
     /// A common control to use as hint control
     /// </summary>
-    class HintLabel : Control, IDropDownControl
+    public class HintLabel : Control, IDropDownControl
     {
         int optimalWidth = 0;
         int optimalHeight = 0;

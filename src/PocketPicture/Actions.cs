@@ -290,6 +290,15 @@ namespace SolriLia.PocketPicture
         /// </summary>
         public virtual void DoAction()
         {
+            // The submenu actions whose menus hold this action show its icon.
+            foreach (ToolPanelElement mainElement in form.MainToolBar.ChildElements)
+            {
+                SubMenuAction subMenu = mainElement.Tag as SubMenuAction;
+                if (subMenu != null && parentMenu != null && Array.IndexOf(subMenu.Menus, parentMenu) >= 0)
+                {
+                    subMenu.UpdatePicture(this);
+                }
+            }
         }
 
         /// <summary>

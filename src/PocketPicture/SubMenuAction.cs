@@ -1,0 +1,78 @@
+using SolriLia.CommonLibrary;
+
+namespace SolriLia.PocketPicture
+{
+    /// <summary>
+    /// A main tool bar action that shows its menus and selects its default paint tool.
+    /// </summary>
+    public class SubMenuAction : Action
+    {
+        private ToolMenu[] menus;
+        private PaintTool defaultPaintTool;
+
+        public SubMenuAction(string name, string imageName, ToolMenu[] menus,
+            string hint, PaintTool defaultPaintTool)
+        {
+            Name = name;
+            ImageName = imageName;
+            Hint = hint;
+            this.menus = menus;
+            this.defaultPaintTool = defaultPaintTool;
+            CreateChildMenu = true;
+        }
+
+        public ToolMenu[] Menus
+        {
+            get { return menus; }
+        }
+
+        /// <summary>
+        /// tool selected when this action is done; the last tool chosen from its menus
+        /// </summary>
+        public PaintTool DefaultPaintTool
+        {
+            get { return defaultPaintTool; }
+            set { defaultPaintTool = value; }
+        }
+
+        public override void DoAction()
+        {
+            if (Form.FullScreenMode)
+            {
+                // The floating tool bar has no tool panels, so the menus drop down from the element.
+                Element.ChildElements.Clear();
+                foreach (ToolMenu menu in menus)
+                {
+                    foreach (ToolPanelElement element in menu.Elements)
+                    {
+                        if (element.Visible) Element.ChildElements.Add(element);
+                    }
+                }
+                Element.Panel.DisplayDropDownMenu(Element);
+            }
+            else
+            {
+                Form.SetActiveMainMenuItem(this);
+                Form.ShowMenus(menus);
+            }
+            if (defaultPaintTool != null)
+            {
+                defaultPaintTool.DoAction();
+            }
+            base.DoAction();
+        }
+
+        /// <summary>
+        /// The element shows the icon of the child that was done last.
+        /// </summary>
+        public override void UpdatePicture(Action childAction)
+        {
+            ImageIndex = childAction.ImageIndex;
+            if (Element != null)
+            {
+                Element.ImageIndex = childAction.ImageIndex;
+                Element.Refresh();
+            }
+        }
+    }
+}
