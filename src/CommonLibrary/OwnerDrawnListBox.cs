@@ -92,7 +92,7 @@ namespace SolriLia.CommonLibrary
 
 		private int TopIndex
 		{
-			get { return scrollBar.Visible ? scrollBar.Value : 0; }
+			get { return scrollBar.Value; }
 		}
 
 		/// <summary>
@@ -121,7 +121,7 @@ namespace SolriLia.CommonLibrary
 		/// </summary>
 		public void EnsureVisible(int index)
 		{
-			if (!scrollBar.Visible || index < 0 || index >= items.Count)
+			if (items.Count <= VisibleRows || index < 0 || index >= items.Count)
 			{
 				return;
 			}

@@ -1064,7 +1064,8 @@ namespace SolriLia.CommonLibrary
 			this.dropDownForm = panel;
 			panel.Location = new Point(left, top);
 			panel.Size = new Size(width, height);
-			panel.Parent = TopLevelControl;
+			// A floating form is too small for the pop-up, which goes to the form beneath it.
+			panel.Parent = TopLevelControl is FloatingForm ? ((FloatingForm) TopLevelControl).MyParentForm : TopLevelControl;
 			
 			panel.BringToFront();
 

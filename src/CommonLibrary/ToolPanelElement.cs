@@ -94,10 +94,20 @@ namespace SolriLia.CommonLibrary
 			}
 		}
 
+		/// <summary>
+		/// the panel showing the element; setting one sizes the element for that panel
+		/// </summary>
 		public ToolPanel Panel
 		{
 			get { return panel; }
-			set { panel = value; }
+			set
+			{
+				panel = value;
+				if (panel != null)
+				{
+					ComputeSize();
+				}
+			}
 		}
 
 		public string Text
@@ -190,11 +200,11 @@ namespace SolriLia.CommonLibrary
 
 		/// <summary>
 		/// Computes and stores the size from the panel's image size and the text, placed after or
-		/// below the image as the panel says.
+		/// below the image as the panel says; text without an image takes the image's place.
 		/// </summary>
 		public virtual Size ComputeSize()
 		{
-			int imageSize = panel != null ? panel.ImageSize : 0;
+			int imageSize = panel != null && (HasImage || !ShowsText) ? panel.ImageSize : 0;
 			int width = imageSize;
 			int height = imageSize;
 			if (ShowsText)

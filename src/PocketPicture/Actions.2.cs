@@ -1,4 +1,6 @@
 using System;
+using System.Drawing;
+using System.Windows.Forms;
 
 namespace SolriLia.PocketPicture
 {
@@ -16,6 +18,29 @@ namespace SolriLia.PocketPicture
 			// The line break splits the hint over two lines.
 			Hint = "Rotate selection left\r\n(counterclockwise)";
 		}
+
+		public override void DoAction()
+		{
+			if (Form.Mode is SelectionTool)
+			{
+				SelectionTool tool = (SelectionTool)Form.Mode;
+
+				if ((tool.State == SelectionTool.StateType.NoSelection)
+					|| (tool.State == SelectionTool.StateType.HasFirstPoint))
+				{
+					MessageBox.Show("At first you must select an area");
+					return;
+				}
+
+				tool.RotateFlip(RotateFlipType.Rotate270FlipNone);
+			}
+			else
+			{
+				MessageBox.Show("At first you must select an area");
+			}
+
+			base.DoAction();
+		}
 	}
 
 	internal class RotateRightAction : Action
@@ -26,6 +51,29 @@ namespace SolriLia.PocketPicture
 			ImageName = "RotateRightAction";
 			ParentName = "Selection2";
 			Hint = "Rotate selection right\r\n(clockwise)";
+		}
+
+		public override void DoAction()
+		{
+			if (Form.Mode is SelectionTool)
+			{
+				SelectionTool tool = (SelectionTool)Form.Mode;
+
+				if ((tool.State == SelectionTool.StateType.NoSelection)
+					|| (tool.State == SelectionTool.StateType.HasFirstPoint))
+				{
+					MessageBox.Show("At first you must select an area");
+					return;
+				}
+
+				tool.RotateFlip(RotateFlipType.Rotate90FlipNone);
+			}
+			else
+			{
+				MessageBox.Show("At first you must select an area");
+			}
+
+			base.DoAction();
 		}
 	}
 
@@ -38,6 +86,29 @@ namespace SolriLia.PocketPicture
 			ParentName = "Selection2";
 			Hint = "Flip selection horizontally";
 		}
+
+		public override void DoAction()
+		{
+			if (Form.Mode is SelectionTool)
+			{
+				SelectionTool tool = (SelectionTool)Form.Mode;
+
+				if ((tool.State == SelectionTool.StateType.NoSelection)
+					|| (tool.State == SelectionTool.StateType.HasFirstPoint))
+				{
+					MessageBox.Show("At first you must select an area");
+					return;
+				}
+
+				tool.RotateFlip(RotateFlipType.RotateNoneFlipX);
+			}
+			else
+			{
+				MessageBox.Show("At first you must select an area");
+			}
+
+			base.DoAction();
+		}
 	}
 
 	internal class FlipVerticalAction : Action
@@ -48,6 +119,29 @@ namespace SolriLia.PocketPicture
 			ImageName = "FlipVerticallyAction";
 			ParentName = "Selection2";
 			Hint = "Flip selection vertically";
+		}
+
+		public override void DoAction()
+		{
+			if (Form.Mode is SelectionTool)
+			{
+				SelectionTool tool = (SelectionTool)Form.Mode;
+
+				if ((tool.State == SelectionTool.StateType.NoSelection)
+					|| (tool.State == SelectionTool.StateType.HasFirstPoint))
+				{
+					MessageBox.Show("At first you must select an area");
+					return;
+				}
+
+				tool.RotateFlip(RotateFlipType.RotateNoneFlipY);
+			}
+			else
+			{
+				MessageBox.Show("At first you must select an area");
+			}
+
+			base.DoAction();
 		}
 	}
 }

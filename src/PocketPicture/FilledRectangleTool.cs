@@ -6,6 +6,7 @@ namespace SolriLia.PocketPicture
   {
     public FilledRectangleTool()
     {
+      Name="Filled rectangle";
       ParentName="Contours";
       Hint="Draws filled rectangle";
     }

@@ -1,0 +1,36 @@
+using System.Drawing;
+using Microsoft.Win32;
+using SolriLia.PocketPicture;
+
+namespace PocketPicture.Tests
+{
+    /// <summary>
+    /// Builds the main form as the program does, without the first-run question.
+    /// </summary>
+    public static class TestForm
+    {
+        public static PocketPictureForm Create()
+        {
+            using (RegistryKey software = Registry.CurrentUser.CreateSubKey("Software"))
+            {
+                software.DeleteSubKeyTree("PocketPicture", false);
+            }
+            Registry.SetValue(PocketPictureForm.RegKey, "educationModeWasSuggested", 1);
+            PocketPictureForm form = new PocketPictureForm();
+            form.Show();
+            form.EducationalMode = false;
+            return form;
+        }
+
+        /// <summary>
+        /// A white picture of the given size, the pen black.
+        /// </summary>
+        public static PocketPictureForm CreateWithPicture(int width, int height)
+        {
+            PocketPictureForm form = Create();
+            form.NewBitmap(width, height);
+            form.PaletteSelectedColor = Color.Black;
+            return form;
+        }
+    }
+}
