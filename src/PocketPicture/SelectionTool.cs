@@ -41,6 +41,8 @@ namespace SolriLia.PocketPicture
         {
             Name = "Selection";
             ImageName = "SelectionTool";
+            // Like a submenu, it shows its menus, so its drop-down stays open on a click.
+            CreateChildMenu = true;
         }
 
         public StateType State
@@ -63,8 +65,7 @@ namespace SolriLia.PocketPicture
         /// </summary>
         public override void DoAction()
         {
-            Form.SetActiveMainMenuItem(this);
-            Form.ShowMenus(new ToolMenu[] { Form.Selection1, Form.Selection2 });
+            SubMenuAction.ShowMenusOf(this, new ToolMenu[] { Form.Selection1, Form.Selection2 });
             base.DoAction();
         }
 

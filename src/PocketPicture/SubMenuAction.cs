@@ -37,29 +37,38 @@ namespace SolriLia.PocketPicture
 
         public override void DoAction()
         {
-            if (Form.FullScreenMode)
-            {
-                // The floating tool bar has no tool panels, so the menus drop down from the element.
-                Element.ChildElements.Clear();
-                foreach (ToolMenu menu in menus)
-                {
-                    foreach (ToolPanelElement element in menu.Elements)
-                    {
-                        if (element.Visible) Element.ChildElements.Add(element);
-                    }
-                }
-                Element.Panel.DisplayDropDownMenu(Element);
-            }
-            else
-            {
-                Form.SetActiveMainMenuItem(this);
-                Form.ShowMenus(menus);
-            }
+            ShowMenusOf(this, menus);
             if (defaultPaintTool != null)
             {
                 defaultPaintTool.DoAction();
             }
             base.DoAction();
+        }
+
+        /// <summary>
+        /// Shows the menus of a main tool bar action: in the tool panels, where the action becomes
+        /// the active main menu item, or in full-screen mode, where the floating tool bar has no
+        /// tool panels, as the drop-down of the action's element.
+        /// </summary>
+        public static void ShowMenusOf(Action action, ToolMenu[] menus)
+        {
+            if (action.Form.FullScreenMode)
+            {
+                action.Element.ChildElements.Clear();
+                foreach (ToolMenu menu in menus)
+                {
+                    foreach (ToolPanelElement element in menu.Elements)
+                    {
+                        if (element.Visible) action.Element.ChildElements.Add(element);
+                    }
+                }
+                action.Element.Panel.DisplayDropDownMenu(action.Element);
+            }
+            else
+            {
+                action.Form.SetActiveMainMenuItem(action);
+                action.Form.ShowMenus(menus);
+            }
         }
 
         /// <summary>
