@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Windows.Forms;
 
 namespace SolriLia.PocketPicture
 {
@@ -21,24 +20,7 @@ namespace SolriLia.PocketPicture
 
 		public override void DoAction()
 		{
-			if (Form.Mode is SelectionTool)
-			{
-				SelectionTool tool = (SelectionTool)Form.Mode;
-
-				if ((tool.State == SelectionTool.StateType.NoSelection)
-					|| (tool.State == SelectionTool.StateType.HasFirstPoint))
-				{
-					MessageBox.Show("At first you must select an area");
-					return;
-				}
-
-				tool.RotateFlip(RotateFlipType.Rotate270FlipNone);
-			}
-			else
-			{
-				MessageBox.Show("At first you must select an area");
-			}
-
+			Form.SelectionTool.RotateFlip(RotateFlipType.Rotate270FlipNone);
 			base.DoAction();
 		}
 	}
@@ -55,24 +37,7 @@ namespace SolriLia.PocketPicture
 
 		public override void DoAction()
 		{
-			if (Form.Mode is SelectionTool)
-			{
-				SelectionTool tool = (SelectionTool)Form.Mode;
-
-				if ((tool.State == SelectionTool.StateType.NoSelection)
-					|| (tool.State == SelectionTool.StateType.HasFirstPoint))
-				{
-					MessageBox.Show("At first you must select an area");
-					return;
-				}
-
-				tool.RotateFlip(RotateFlipType.Rotate90FlipNone);
-			}
-			else
-			{
-				MessageBox.Show("At first you must select an area");
-			}
-
+			Form.SelectionTool.RotateFlip(RotateFlipType.Rotate90FlipNone);
 			base.DoAction();
 		}
 	}
@@ -89,24 +54,7 @@ namespace SolriLia.PocketPicture
 
 		public override void DoAction()
 		{
-			if (Form.Mode is SelectionTool)
-			{
-				SelectionTool tool = (SelectionTool)Form.Mode;
-
-				if ((tool.State == SelectionTool.StateType.NoSelection)
-					|| (tool.State == SelectionTool.StateType.HasFirstPoint))
-				{
-					MessageBox.Show("At first you must select an area");
-					return;
-				}
-
-				tool.RotateFlip(RotateFlipType.RotateNoneFlipX);
-			}
-			else
-			{
-				MessageBox.Show("At first you must select an area");
-			}
-
+			Form.SelectionTool.RotateFlip(RotateFlipType.RotateNoneFlipX);
 			base.DoAction();
 		}
 	}
@@ -123,24 +71,7 @@ namespace SolriLia.PocketPicture
 
 		public override void DoAction()
 		{
-			if (Form.Mode is SelectionTool)
-			{
-				SelectionTool tool = (SelectionTool)Form.Mode;
-
-				if ((tool.State == SelectionTool.StateType.NoSelection)
-					|| (tool.State == SelectionTool.StateType.HasFirstPoint))
-				{
-					MessageBox.Show("At first you must select an area");
-					return;
-				}
-
-				tool.RotateFlip(RotateFlipType.RotateNoneFlipY);
-			}
-			else
-			{
-				MessageBox.Show("At first you must select an area");
-			}
-
+			Form.SelectionTool.RotateFlip(RotateFlipType.RotateNoneFlipY);
 			base.DoAction();
 		}
 	}

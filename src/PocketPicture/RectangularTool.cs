@@ -84,6 +84,14 @@ namespace SolriLia.PocketPicture
       gr.DrawImage(Form.LastModifications,all,all,GraphicsUnit.Pixel);
     }
 
+    /// <summary>
+    /// Draws the shape dragged from the first corner to the current point.
+    /// </summary>
+    protected virtual void Draw(Graphics gr,Point first,Point current)
+    {
+      DoDraw(gr,Math.Min(first.X,current.X),Math.Min(first.Y,current.Y),Math.Max(first.X,current.X),Math.Max(first.Y,current.Y));
+    }
+
     private void Redraw(int x,int y)
     {
       int x1=Math.Min(firstCorner.X,x);
@@ -92,7 +100,7 @@ namespace SolriLia.PocketPicture
       int y2=Math.Max(firstCorner.Y,y);
       Graphics gr=Graphics.FromImage(Form.BitmapZoomer.Bitmap);
       RestorePicture(gr);
-      DoDraw(gr,x1,y1,x2,y2);
+      Draw(gr,firstCorner,new Point(x,y));
       gr.Dispose();
       Rectangle bounds=Rectangle.FromLTRB(x1-Form.PenWidth,y1-Form.PenWidth,x2+Form.PenWidth+1,y2+Form.PenWidth+1);
       Rectangle changed=lastBounds.IsEmpty ? bounds : Rectangle.Union(lastBounds,bounds);

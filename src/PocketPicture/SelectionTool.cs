@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
+using System.Windows.Forms;
 
 namespace SolriLia.PocketPicture
 {
@@ -219,10 +220,16 @@ namespace SolriLia.PocketPicture
         }
 
         /// <summary>
-        /// Turns or flips the selection where it is and commits the change.
+        /// Turns or flips the selection where it is and commits the change; without a selection,
+        /// tells that one is needed, as the other selection actions do.
         /// </summary>
         public void RotateFlip(RotateFlipType type)
         {
+            if (Form.Mode != this || state == StateType.NoSelection || state == StateType.HasFirstPoint)
+            {
+                MessageBox.Show("At first you must select an area");
+                return;
+            }
             Rectangle rect = Form.BitmapZoomer.SelectionRect;
             // libgdiplus frees memory twice turning a 32 bpp RGB bitmap that has been drawn on or
             // drawn with, so a fresh clone is turned.
