@@ -154,6 +154,28 @@ namespace PocketPicture.Tests
         }
 
         [Fact]
+        public void ZoomedPictureShowsEachPixelAsASquareOfItsColour()
+        {
+            PocketPictureForm form = TestForm.CreateWithPicture(3, 1);
+            form.BitmapZoomer.Bitmap.SetPixel(1, 0, Color.Black);
+            form.BitmapZoomer.ZoomFactor = 1000;
+            form.BitmapZoomer.XScroll = 0;
+            form.BitmapZoomer.YScroll = 0;
+            using (Bitmap screen = new Bitmap(30, 10))
+            using (Graphics g = Graphics.FromImage(screen))
+            {
+                typeof(BitmapZoomer).GetMethod("DoPaint", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(form.BitmapZoomer, new object[] { g, new Rectangle(0, 0, 30, 10) });
+                Assert.Equal(Color.White.ToArgb(), screen.GetPixel(9, 5).ToArgb());
+                Assert.Equal(Color.Black.ToArgb(), screen.GetPixel(11, 5).ToArgb());
+                Assert.Equal(Color.Black.ToArgb(), screen.GetPixel(19, 5).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), screen.GetPixel(21, 5).ToArgb());
+                Assert.Equal(form.BitmapZoomer.ForeColor.ToArgb(), screen.GetPixel(20, 5).ToArgb());
+            }
+            form.Dispose();
+        }
+
+        [Fact]
         public void InHintModeTheFirstClickShowsTheHintAndTheSecondDoesTheAction()
         {
             PocketPictureForm form = TestForm.CreateWithPicture(10, 10);
