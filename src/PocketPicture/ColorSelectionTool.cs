@@ -1,5 +1,3 @@
-using System;
-
 namespace SolriLia.PocketPicture
 {
     /// <summary>
@@ -9,7 +7,7 @@ namespace SolriLia.PocketPicture
     public class ColorSelectionTool : PaintTool
     {
         public ColorSelectionTool()
-            : base("Take colour from picture")
+            : base("Take color from picture")
         {
             this.Name = "Color selection";
             this.ImageName = "ColorSelectionTool";
@@ -27,7 +25,7 @@ namespace SolriLia.PocketPicture
 
         public override void SelectTool()
         {
-            Form.HintLabel.Text = "Point to the colour to take";
+            Form.HintLabel.Text = "Point to the color to take";
             base.SelectTool();
         }
 

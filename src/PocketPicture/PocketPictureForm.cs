@@ -1911,48 +1911,39 @@ namespace SolriLia.PocketPicture
 			form.ResizeCheck.Visible = true;
 			if (form.ShowDialog() == DialogResult.OK)
 			{
-				ChangeSize (form.WidthEdit, form.HeightEdit, form.ResizeCheck.Checked);
-			}
-		}
+				Registry.SetValue (RegKey, "ImageWidth", form.WidthEdit);
+				Registry.SetValue (RegKey, "ImageHeight", form.HeightEdit);
 
-		/// <summary>
-		/// Resize image to width x height, by stretching it, or by copying it onto the
-		/// current colour.
-		/// </summary>
-		public void ChangeSize(int width, int height, bool stretch)
-		{
-			Registry.SetValue (RegKey, "ImageWidth", width);
-			Registry.SetValue (RegKey, "ImageHeight", height);
-
-			Bitmap b = new Bitmap (width, height, PixelFormat.Format32bppRgb);
-			Graphics g = Graphics.FromImage (b);
-			// The whole new bitmap is first filled with the selected colour, so any area
-			// beyond the old picture shows that colour.
-			g.FillRectangle (
-				new SolidBrush (PaletteSelectedColor),
-				0, 0, width + 1, height + 1);
-			// When checked, the picture is stretched to the new size; otherwise it is copied
-			// at 1:1 and clipped or padded.
-			if (stretch)
-			{
-				g.DrawImage (this.BitmapZoomer.Bitmap, new Rectangle (0, 0, width, height),
-					new Rectangle (0, 0, this.BitmapZoomer.Bitmap.Width, this.BitmapZoomer.Bitmap.Height),
-					GraphicsUnit.Pixel);
+				Bitmap b = new Bitmap (form.WidthEdit, form.HeightEdit, PixelFormat.Format32bppRgb);
+				Graphics g = Graphics.FromImage (b);
+				// The whole new bitmap is first filled with the selected colour, so any area
+				// beyond the old picture shows that colour.
+				g.FillRectangle (
+					new SolidBrush (PaletteSelectedColor),
+					0, 0, form.WidthEdit + 1, form.HeightEdit + 1);
+				// When checked, the picture is stretched to the new size; otherwise it is copied
+				// at 1:1 and clipped or padded.
+				if (form.ResizeCheck.Checked)
+				{
+					g.DrawImage (this.BitmapZoomer.Bitmap, new Rectangle (0, 0, form.WidthEdit, form.HeightEdit),
+						new Rectangle (0, 0, this.BitmapZoomer.Bitmap.Width, this.BitmapZoomer.Bitmap.Height),
+						GraphicsUnit.Pixel);
+				}
+				else
+				{
+					g.DrawImage (this.BitmapZoomer.Bitmap,
+						new Rectangle (0, 0, this.BitmapZoomer.Bitmap.Width, this.BitmapZoomer.Bitmap.Height),
+						new Rectangle (0, 0, this.BitmapZoomer.Bitmap.Width, this.BitmapZoomer.Bitmap.Height),
+						GraphicsUnit.Pixel);
+				}
+				// The old bitmap is disposed only after it has been drawn. PushToUndo then stores
+				// the pre-resize baseline as the undo entry.
+				this.BitmapZoomer.Bitmap.Dispose();
+				g.Dispose();
+				this.BitmapZoomer.Bitmap = b;
+				this.Mode.ClearStatus();
+				PushToUndo();
 			}
-			else
-			{
-				g.DrawImage (this.BitmapZoomer.Bitmap,
-					new Rectangle (0, 0, this.BitmapZoomer.Bitmap.Width, this.BitmapZoomer.Bitmap.Height),
-					new Rectangle (0, 0, this.BitmapZoomer.Bitmap.Width, this.BitmapZoomer.Bitmap.Height),
-					GraphicsUnit.Pixel);
-			}
-			// The old bitmap is disposed only after it has been drawn. PushToUndo then stores
-			// the pre-resize baseline as the undo entry.
-			this.BitmapZoomer.Bitmap.Dispose();
-			g.Dispose();
-			this.BitmapZoomer.Bitmap = b;
-			this.Mode.ClearStatus();
-			PushToUndo();
 		}
 		#endregion
 		

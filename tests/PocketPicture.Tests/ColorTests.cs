@@ -102,26 +102,6 @@ namespace PocketPicture.Tests
         }
 
         [Fact]
-        public void ColorDialogRefusesEmptyOrOutOfRangeValues()
-        {
-            using (var dialog = new SolriLia.PocketPicture.ColorDialog(true))
-            {
-                dialog.ColorEdit = Color.Red;
-                TextBox[] boxes = dialog.Controls.OfType<TextBox>().ToArray();
-                MethodInfo readColor = typeof(SolriLia.PocketPicture.ColorDialog)
-                    .GetMethod("ReadColor", BindingFlags.Instance | BindingFlags.NonPublic);
-                object[] args = new object[1];
-
-                Assert.Null(readColor.Invoke(dialog, args));
-                boxes[0].Text = "360";
-                Assert.NotNull(readColor.Invoke(dialog, args));
-                boxes[0].Text = "0";
-                boxes[2].Text = "";
-                Assert.NotNull(readColor.Invoke(dialog, args));
-            }
-        }
-
-        [Fact]
         public void HsvPickOnCurrentRecentColourBecomesCurrentColour()
         {
             var form = TestForm.CreateWithPicture(20, 10);

@@ -74,12 +74,15 @@ namespace PocketPicture.Tests
             PocketPictureForm form = TestForm.CreateWithPicture(2, 2);
             form.BitmapZoomer.Bitmap.SetPixel(1, 1, Color.Black);
             form.PaletteSelectedColor = Color.Red;
-            form.ChangeSize(4, 4, false);
+            ChangeSizeAction changeSize = FindAction<ChangeSizeAction>(form, "File1");
+            TestForm.AnswerSizeForm(4, 4, false);
+            changeSize.DoAction();
             Assert.Equal(Color.Black.ToArgb(), form.BitmapZoomer.Bitmap.GetPixel(1, 1).ToArgb());
             Assert.Equal(Color.Red.ToArgb(), form.BitmapZoomer.Bitmap.GetPixel(3, 3).ToArgb());
 
             form.PaletteSelectedColor = Color.Blue;
-            form.ChangeSize(8, 8, true);
+            TestForm.AnswerSizeForm(8, 8, true);
+            changeSize.DoAction();
             Color stretched = form.BitmapZoomer.Bitmap.GetPixel(6, 6);
             Assert.True(stretched.R > 200 && stretched.B < 50, stretched.ToString());
             form.Dispose();

@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Linq;
-using System.Windows.Forms;
 using Microsoft.Win32;
 using SolriLia.PocketPicture;
 using Xunit;
@@ -300,7 +299,8 @@ namespace PocketPicture.Tests
             var form = TestForm.CreateWithPicture(20, 20);
             Find<AirBrushTool>(form, "BrushType").DoAction();
             Drag(form, 2, 2, 10, 2);
-            form.ChangeSize(60, 60, true);
+            TestForm.AnswerSizeForm(60, 60, true);
+            Find<ChangeSizeAction>(form, "File1").DoAction();
             Assert.Equal(60, form.BitmapZoomer.Bitmap.Width);
             Drag(form, 10, 50, 50, 50);
             Assert.Equal(Black, At(form, 30, 50));

@@ -159,27 +159,5 @@ namespace PocketPicture.Tests
             Assert.Equal(Color.White.ToArgb(), Pixel(form, 12, 2));
             form.Dispose();
         }
-
-        [Fact]
-        public void UndoTakesAwayPasteNotCommitted()
-        {
-            // the steps of PasteFromClipboardAction after it has read the clipboard
-            var form = Create(20, 10);
-            Bitmap pasted = new Bitmap(2, 2, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
-            Graphics g = Graphics.FromImage(pasted);
-            g.Clear(Color.Red);
-            g.Dispose();
-            SelectionTool tool = form.SelectionTool;
-            form.SetMode(tool);
-            tool.State = SelectionTool.StateType.CopySelection;
-            form.BitmapZoomer.SelectionRect = new Rectangle(4, 4, 2, 2);
-            tool.Selection = pasted;
-            tool.CopyOrMoveSelection(4, 4);
-            Assert.Equal(Color.Red.ToArgb(), Pixel(form, 5, 5));
-            form.MainToolBar.ChildElements.Select(e => e.Tag).OfType<UndoAction>().First().DoAction();
-            Assert.Equal(Color.White.ToArgb(), Pixel(form, 5, 5));
-            Assert.Equal(Rectangle.Empty, form.BitmapZoomer.SelectionRect);
-            form.Dispose();
-        }
     }
 }

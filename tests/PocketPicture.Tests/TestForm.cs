@@ -1,4 +1,7 @@
+using System;
 using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
 using Microsoft.Win32;
 using SolriLia.PocketPicture;
 
@@ -31,6 +34,29 @@ namespace PocketPicture.Tests
             form.NewBitmap(width, height);
             form.PaletteSelectedColor = Color.Black;
             return form;
+        }
+
+        /// <summary>
+        /// Answers the next size dialog as a user would: types the size, sets the stretch box and
+        /// taps OK.
+        /// </summary>
+        public static void AnswerSizeForm(int width, int height, bool stretch)
+        {
+            EventHandler answer = null;
+            answer = delegate
+            {
+                SizeForm dialog = Application.OpenForms.OfType<SizeForm>().FirstOrDefault();
+                if (dialog == null || !dialog.Visible)
+                {
+                    return;
+                }
+                Application.Idle -= answer;
+                dialog.WidthEdit = width;
+                dialog.HeightEdit = height;
+                dialog.ResizeCheck.Checked = stretch;
+                dialog.Menu.MenuItems[0].PerformClick();
+            };
+            Application.Idle += answer;
         }
     }
 }
