@@ -499,6 +499,8 @@ namespace SolriLia.CommonLibrary
                         if (!this.FolderChooseMode)
                         {
                             List<FileInfo> fileList = GetFilesInDirectory(di, ((FilterItem)(this.filterComboBox.SelectedItem)).FilterMasks);
+                            // As above, only a file whose name starts with the typed part completes it.
+                            fileList.RemoveAll(delegate(FileInfo file) { return !file.Name.StartsWith(fileName, StringComparison.CurrentCultureIgnoreCase); });
                             if (fileList.Count > 0)
                             {
                                 int selectionStart = fileNameTextBox.SelectionStart;

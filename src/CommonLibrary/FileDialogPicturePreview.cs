@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -29,10 +30,19 @@ namespace SolriLia.CommonLibrary
             this.Image = null;
             if (oldImage != null)
                 oldImage.Dispose();
-            // An empty or null FileName leaves the view cleared; the Bitmap constructor may throw
-            // on unreadable files.
+            // An empty or null FileName leaves the view cleared, and so does a file that the
+            // Bitmap constructor cannot read.
             if (!string.IsNullOrEmpty(dialog.FileName))
-                this.Image = new Bitmap(dialog.FileName);
+            {
+                try
+                {
+                    this.Image = new Bitmap(dialog.FileName);
+                }
+                catch (ArgumentException)
+                {
+                    this.Image = null;
+                }
+            }
             else
                 this.Image = null;
         }

@@ -370,6 +370,9 @@ namespace SolriLia.CommonLibrary
       if (type == null) {
         type = Type.GetType("SolriLia."+typename);
       }
+      if (type == null) {
+        type = FindLoadedType(typename);
+      }
 
       // retrieve constructor without arguments
       ConstructorInfo first = (ConstructorInfo)type.GetConstructor(new Type[0]);
@@ -487,6 +490,22 @@ namespace SolriLia.CommonLibrary
     }
 
     /// <summary>
+    /// Finds a type by its full name among the loaded assemblies, so that the types of the
+    /// program that uses this library are found too.
+    /// </summary>
+    private static Type FindLoadedType(string typename)
+    {
+      foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+      {
+        Type type = assembly.GetType(typename);
+        if (type != null) {
+          return type;
+        }
+      }
+      return null;
+    }
+
+    /// <summary>
     /// Load a property value.
     /// </summary>
     /// <param name="asObject">Whether to load class as an object.</param>
@@ -504,6 +523,9 @@ namespace SolriLia.CommonLibrary
       Type type = Type.GetType(typename);
       if (type == null) {
         type = Type.GetType("SolriLia."+typename);
+      }
+      if (type == null) {
+        type = FindLoadedType(typename);
       }
       return LoadValue(type, false, asObject, stream, errorContext);
     }

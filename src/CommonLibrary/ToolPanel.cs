@@ -1052,6 +1052,9 @@ namespace SolriLia.CommonLibrary
 			if (TopLevelControl is FloatingForm)
 			{
 				((FloatingForm) TopLevelControl).TopMost = false;
+				// Not being topmost does not lower it on every desktop, so the form showing the
+				// pop-up is brought above it.
+				((FloatingForm) TopLevelControl).MyParentForm.Activate();
 			}
 
 			ToolDropDownForm panel = new ToolDropDownForm(dropDownControl);

@@ -236,10 +236,15 @@ namespace SolriLia.CommonLibrary
 		}
 
 		/// <summary>
-		/// Paints the element with its top-left corner at x, y.
+		/// Paints the element with its top-left corner at x, y; an element without a panel has
+		/// nothing to paint with.
 		/// </summary>
 		public virtual void Paint(Graphics g, int x, int y)
 		{
+			if (panel == null)
+			{
+				return;
+			}
 			Color back = isPushed ? panel.SelectionColor : panel.ElementBackColor;
 			Color fore = isPushed ? panel.SelectionTextColor : panel.ForeColor;
 			using (SolidBrush backBrush = new SolidBrush(back))

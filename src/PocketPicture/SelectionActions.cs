@@ -259,7 +259,7 @@ namespace SolriLia.PocketPicture
 
             IDataObject obj = Clipboard.GetDataObject();
             // Returns early without changing mode when the clipboard holds no bitmap.
-            if (obj.GetDataPresent(DataFormats.Bitmap) == false)
+            if (obj == null || obj.GetDataPresent(DataFormats.Bitmap) == false)
             {
                 MessageBox.Show("No bitmap in clipboard");
                 return;

@@ -125,6 +125,22 @@ namespace PocketPicture.Tests
             Assert.Equal(3.0, loaded.Zoom);
         }
 
+        public class Swatch
+        {
+            public int Size { get; set; }
+            [SerializeAsNested] public List<Color> Colors { get; } = new List<Color>();
+        }
+
+        [Fact]
+        public void MakeCopyFindsTheTypesOfTheProgramThatUsesTheLibrary()
+        {
+            Swatch swatch = new Swatch { Size = 5 };
+            swatch.Colors.Add(Color.Red);
+            Swatch copy = (Swatch)Serialization.MakeCopy(swatch);
+            Assert.Equal(5, copy.Size);
+            Assert.Equal(new[] { Color.Red.ToArgb() }, copy.Colors.Select(c => c.ToArgb()));
+        }
+
         private static ToolPanel NewPanel(int count, string text, int width = 0)
         {
             ImageList images = new ImageList { ImageSize = new Size(16, 16) };
@@ -298,6 +314,59 @@ namespace PocketPicture.Tests
             CompleteFileDialog.ReadDirectoryContent(dir, list, false, true, "b", null);
             Assert.Equal("a:0:0 b:0:0", Listing(list));
             Assert.Equal(1, list.SelectedIndex);
+            Directory.Delete(dir, true);
+        }
+
+        /// <summary>
+        /// The program's file dialog on a folder, shown as Open shows it (without waiting).
+        /// </summary>
+        private static CompleteFileDialog ShowFileDialog(string dir, string filter)
+        {
+            CompleteFileDialog dialog = new CompleteFileDialog();
+            dialog.PreviewControl = new FileDialogPicturePreview();
+            dialog.InitialDirectory = dir;
+            dialog.Filter = filter;
+            dialog.Show();
+            return dialog;
+        }
+
+        private static T Field<T>(CompleteFileDialog dialog, string name)
+        {
+            return (T)typeof(CompleteFileDialog).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+        }
+
+        [Fact]
+        public void TypedPathCompletesOnlyWithAFileNameThatStartsWithIt()
+        {
+            string dir = TempFolder("a.png");
+            CompleteFileDialog dialog = ShowFileDialog(dir, "PNG file (*.png)|*.png");
+            TextBox name = Field<TextBox>(dialog, "fileNameTextBox");
+            // typing replaces the completion offered so far
+            foreach (char c in dir + "/out1.png")
+            {
+                name.SelectedText = c.ToString();
+            }
+            Assert.Equal(dir + "/out1.png", name.Text);
+            name.Text = "";
+            foreach (char c in dir + "/a")
+            {
+                name.SelectedText = c.ToString();
+            }
+            Assert.Equal(dir + "/a.png", name.Text);
+            dialog.Dispose();
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void PreviewStaysEmptyForAFileThatIsNoPicture()
+        {
+            string dir = TempFolder("notes.txt");
+            CompleteFileDialog dialog = ShowFileDialog(dir, "All files (*.*)|*.*");
+            OwnerDrawnListBox list = Field<OwnerDrawnListBox>(dialog, "filesListView");
+            MouseDown(list, 5, list.ItemHeight + 1);
+            Assert.Equal(Path.Combine(dir, "notes.txt"), dialog.FileName);
+            Assert.Null(((PictureBox)dialog.PreviewControl).Image);
+            dialog.Dispose();
             Directory.Delete(dir, true);
         }
     }

@@ -89,6 +89,28 @@ namespace PocketPicture.Tests
         }
 
         [Fact]
+        public void FullScreenModeSwitchedOffFromTheFloatingToolBarBringsTheToolBandBack()
+        {
+            PocketPictureForm form = TestForm.CreateWithPicture(10, 10);
+            form.FullScreenMode = true;
+            form.UpdateControlCompositionFromProperties();
+            Assert.False(form.ToolBand.Visible);
+            ToolPanel floating = (ToolPanel)Application.OpenForms.OfType<FloatingForm>().Single().MainControl;
+            floating.ChildElements[0].OnClick(1, 1);
+            form.MainToolBar.ChildElements.Find(e => ((Action)e.Tag).Name == "Menu").OnClick(1, 1);
+            TestForm.AnswerDialog(options =>
+            {
+                Label label = options.Controls[0].Controls.OfType<Label>().Single(l => l.Text == "Full screen mode");
+                options.Controls[0].Controls.OfType<CheckBox>().Single(c => c.Top == label.Top).Checked = false;
+                options.Close();
+            });
+            form.Menus["File1"].Elements.Find(e => e.Tag is OptionsAction).OnClick(1, 1);
+            Assert.True(form.ToolBand.Visible);
+            Assert.Empty(Application.OpenForms.OfType<FloatingForm>());
+            form.Dispose();
+        }
+
+        [Fact]
         public void OptionsStoredInRegistryAreReadAtTheNextStart()
         {
             PocketPictureForm form = TestForm.Create();

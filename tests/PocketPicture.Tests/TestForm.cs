@@ -37,26 +37,38 @@ namespace PocketPicture.Tests
         }
 
         /// <summary>
+        /// Answers the next modal dialog when it is shown: answer fills it in and closes it.
+        /// </summary>
+        public static void AnswerDialog(Action<Form> answer)
+        {
+            EventHandler idle = null;
+            idle = delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
+                if (dialog == null)
+                {
+                    return;
+                }
+                Application.Idle -= idle;
+                answer(dialog);
+            };
+            Application.Idle += idle;
+        }
+
+        /// <summary>
         /// Answers the next size dialog as a user would: types the size, sets the stretch box and
         /// taps OK.
         /// </summary>
         public static void AnswerSizeForm(int width, int height, bool stretch)
         {
-            EventHandler answer = null;
-            answer = delegate
+            AnswerDialog(dialog =>
             {
-                SizeForm dialog = Application.OpenForms.OfType<SizeForm>().FirstOrDefault();
-                if (dialog == null || !dialog.Visible)
-                {
-                    return;
-                }
-                Application.Idle -= answer;
-                dialog.WidthEdit = width;
-                dialog.HeightEdit = height;
-                dialog.ResizeCheck.Checked = stretch;
-                dialog.Menu.MenuItems[0].PerformClick();
-            };
-            Application.Idle += answer;
+                SizeForm size = (SizeForm)dialog;
+                size.WidthEdit = width;
+                size.HeightEdit = height;
+                size.ResizeCheck.Checked = stretch;
+                size.Menu.MenuItems[0].PerformClick();
+            });
         }
     }
 }
