@@ -798,6 +798,8 @@ namespace SolriLia.CommonLibrary
 		// determines display orientation of a dropdown element according to ToolBand Layout orientation
 		public void DisplayDropDownMenuForToolBand(ToolPanelElement element, IDropDownControl dropDownControl, ToolBand toolBand)
 		{
+			// A pop-up still shown by this panel is closed first, or it would stay on the form.
+			CloseDropDown();
 			ToolPanel parentPanel=this;
 			int left=0;
 			int width=0;
@@ -914,6 +916,7 @@ namespace SolriLia.CommonLibrary
   
 		public void DisplayDropDownMenu(ToolPanelElement element)
 		{
+			CloseDropDown();
 			ToolPanel parentPanel=this;
 			int left;
 			int width=0;

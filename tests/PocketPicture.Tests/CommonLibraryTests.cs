@@ -58,7 +58,7 @@ namespace PocketPicture.Tests
             return new BinaryReader(ms);
         }
 
-        private static void MouseDown(Control c, int x, int y)
+        internal static void MouseDown(Control c, int x, int y)
         {
             c.GetType().GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });

@@ -201,6 +201,35 @@ namespace PocketPicture.Tests
         }
 
         [Fact]
+        public void InHintModeMenusOpenedFromTheFloatingToolBarLeaveNoHintBehind()
+        {
+            PocketPictureForm form = TestForm.CreateWithPicture(10, 10);
+            form.FullScreenMode = true;
+            form.UpdateControlCompositionFromProperties();
+            form.EducationalMode = true;
+            ToolPanel floating = (ToolPanel)Application.OpenForms.OfType<FloatingForm>().Single().MainControl;
+            Tap(floating, floating.ChildElements[0]);
+            ToolPanel dropDown = (ToolPanel)form.Controls.OfType<ToolDropDownForm>().Single().Panel;
+            ToolPanelElement brushes = dropDown.ChildElements.Find(e => ((Action)e.Tag).Name == "Brushes");
+            Tap(dropDown, brushes);
+            Tap(dropDown, brushes);
+            ToolPanel brushMenu = (ToolPanel)form.Controls.OfType<ToolDropDownForm>().Single(d => d.Panel is ToolPanel && d.Panel != dropDown).Panel;
+            ToolPanelElement airBrush = brushMenu.ChildElements.Find(e => e.Tag is RealAirBrushTool);
+            Tap(brushMenu, airBrush);
+            Tap(brushMenu, airBrush);
+            Assert.IsType<RealAirBrushTool>(form.Mode);
+            Assert.Empty(form.Controls.OfType<ToolDropDownForm>());
+            form.FullScreenMode = false;
+            form.UpdateControlCompositionFromProperties();
+            form.Dispose();
+        }
+
+        private static void Tap(ToolPanel panel, ToolPanelElement element)
+        {
+            CommonLibraryTests.MouseDown(panel, element.Location.X + 1, element.Location.Y + 1);
+        }
+
+        [Fact]
         public void InHintModeTheFirstClickShowsTheHintAndTheSecondDoesTheAction()
         {
             PocketPictureForm form = TestForm.CreateWithPicture(10, 10);
