@@ -1735,7 +1735,9 @@ namespace SolriLia.PocketPicture
 			action.SetPushed(true);
 			activeMainMenuItem = action;
 			Registry.SetValue(RegKey, "ActiveMainMenuItem", activeMainMenuItem.Name);
-			if (reorderTabsAfterSelection)
+			// The hidden tool band's elements are shown in the floating tool bar's drop-down in
+			// full-screen mode, so they are reordered only when the band comes back.
+			if (reorderTabsAfterSelection && !fullScreenMode)
 			{
 				MainToolBar.ShiftElementToLastLine (action.Element);
 			}

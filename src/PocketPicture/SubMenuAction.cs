@@ -46,12 +46,13 @@ namespace SolriLia.PocketPicture
         }
 
         /// <summary>
-        /// Shows the menus of a main tool bar action: in the tool panels, where the action becomes
-        /// the active main menu item, or in full-screen mode, where the floating tool bar has no
-        /// tool panels, as the drop-down of the action's element.
+        /// Makes a main tool bar action the active main menu item and shows its menus: in the tool
+        /// panels, or in full-screen mode, where the floating tool bar has no tool panels, as the
+        /// drop-down of the action's element.
         /// </summary>
         public static void ShowMenusOf(Action action, ToolMenu[] menus)
         {
+            action.Form.SetActiveMainMenuItem(action);
             if (action.Form.FullScreenMode)
             {
                 action.Element.ChildElements.Clear();
@@ -66,7 +67,6 @@ namespace SolriLia.PocketPicture
             }
             else
             {
-                action.Form.SetActiveMainMenuItem(action);
                 action.Form.ShowMenus(menus);
             }
         }

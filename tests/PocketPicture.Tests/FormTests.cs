@@ -219,6 +219,13 @@ namespace PocketPicture.Tests
             Tap(brushMenu, airBrush);
             Assert.IsType<RealAirBrushTool>(form.Mode);
             Assert.Empty(form.Controls.OfType<ToolDropDownForm>());
+
+            // Brushes opened again keeps the tool last chosen from its menus.
+            Tap(floating, floating.ChildElements[0]);
+            dropDown = (ToolPanel)form.Controls.OfType<ToolDropDownForm>().Single().Panel;
+            Tap(dropDown, brushes);
+            Tap(dropDown, brushes);
+            Assert.IsType<RealAirBrushTool>(form.Mode);
             form.FullScreenMode = false;
             form.UpdateControlCompositionFromProperties();
             form.Dispose();
