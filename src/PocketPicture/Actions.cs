@@ -167,7 +167,9 @@ namespace SolriLia.PocketPicture
         {
             if (createImageWithTextIfNoImage)
             {
-                gr.DrawString(name, new Font("Arial", 7, FontStyle.Regular), new SolidBrush(Color.Black), 0, 0);
+                using (Font font = new Font("Arial", 7, FontStyle.Regular))
+                using (SolidBrush brush = new SolidBrush(Color.Black))
+                    gr.DrawString(name, font, brush, 0, 0);
             }           
         }
         
@@ -367,9 +369,9 @@ namespace SolriLia.PocketPicture
 
             SizeForm dlg = new SizeForm();
             // The dialog offers the size from the last confirmed New, with 32 as the fallback when
-            // the value is absent.
-            dlg.WidthEdit = Convert.ToInt32(Microsoft.Win32.Registry.GetValue("HKEY_CURRENT_USER\\Software\\PocketPicture", "ImageWidth", 32));
-            dlg.HeightEdit = Convert.ToInt32(Microsoft.Win32.Registry.GetValue("HKEY_CURRENT_USER\\Software\\PocketPicture", "ImageHeight", 32));
+            // the value or the key is absent.
+            dlg.WidthEdit = Convert.ToInt32(Microsoft.Win32.Registry.GetValue("HKEY_CURRENT_USER\\Software\\PocketPicture", "ImageWidth", 32) ?? 32);
+            dlg.HeightEdit = Convert.ToInt32(Microsoft.Win32.Registry.GetValue("HKEY_CURRENT_USER\\Software\\PocketPicture", "ImageHeight", 32) ?? 32);
             // The resize option of this dialog does not apply to a new picture, so it is hidden.
             dlg.ResizeCheck.Visible = false;
 
@@ -381,6 +383,7 @@ namespace SolriLia.PocketPicture
                 Microsoft.Win32.Registry.SetValue("HKEY_CURRENT_USER\\Software\\PocketPicture", "ImageHeight", dlg.HeightEdit);
                 Form.NewBitmap(dlg.WidthEdit, dlg.HeightEdit);
             }
+            dlg.Dispose();
             base.DoAction();
         }
     }
@@ -410,7 +413,17 @@ namespace SolriLia.PocketPicture
                 dlg.Filter = "Image Files (*.BMP;*.JPG;*.PNG;*.GIF)|*.bmp;*.jpg;*.gif;*.png|All files (*.*)|*.*";
 
                 if (dlg.ShowDialog() == DialogResult.OK)
-                    Form.OpenFile(dlg.FileName);
+                {
+                    try
+                    {
+                        Form.OpenFile(dlg.FileName);
+                    }
+                    catch (ArgumentException)
+                    {
+                        MessageBox.Show("This file is not a picture that can be opened.");
+                    }
+                }
+                dlg.Dispose();
             }
             else
             {
@@ -434,8 +447,16 @@ namespace SolriLia.PocketPicture
                     // OpenFile, so it is kept even if opening fails.
                     Microsoft.Win32.Registry.SetValue("HKEY_CURRENT_USER\\Software\\PocketPicture", "LastDirectory", initialDirectory);
 
-                    Form.OpenFile(dlg.FileName);
+                    try
+                    {
+                        Form.OpenFile(dlg.FileName);
+                    }
+                    catch (ArgumentException)
+                    {
+                        MessageBox.Show("This file is not a picture that can be opened.");
+                    }
                 }
+                dlg.Dispose();
             }
 
             base.DoAction();

@@ -214,13 +214,11 @@ namespace SolriLia.PocketPicture
           }
           xs=Math.Max(xs,(int)Math.Ceiling(scanLineStartPos+perpFactor*relY));
           xe=Math.Min(xe,(int)Math.Floor(scanLineEndPos+perpFactor*relY));
+          // Only the ends outside the bitmap are clamped, so a row that the band misses stays
+          // an empty span (xs>xe) and paints nothing.
           if ( xs<0 )
             xs=0;
-          else if ( xs>=Form.BitmapZoomer.Bitmap.Width )
-            xs=Form.BitmapZoomer.Bitmap.Width-1;
-          if ( xe<0 )
-            xe=0;
-          else if ( xe>=Form.BitmapZoomer.Bitmap.Width )
+          if ( xe>=Form.BitmapZoomer.Bitmap.Width )
             xe=Form.BitmapZoomer.Bitmap.Width-1;
           DrawLine(pSourceRow,pTargetRow,xs,xe,relY,false);
           pSourceRow+=sourceBmpData.Stride;

@@ -404,6 +404,7 @@ namespace SolriLia.PocketPicture
 				(y * zoomFactor / ZoomFactorUnit) + (zoomFactor / ZoomFactorUnit / 2) + cross - yoffset,
 				(x * zoomFactor / ZoomFactorUnit) + (zoomFactor / ZoomFactorUnit / 2) + cross - xoffset,
 				(y * zoomFactor / ZoomFactorUnit) + (zoomFactor / ZoomFactorUnit / 2) - cross - yoffset);
+			pn.Dispose();
 		}
 
 		protected virtual void OnBitmapMouseDown(int x, int y)

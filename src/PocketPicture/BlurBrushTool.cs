@@ -71,6 +71,11 @@ namespace SolriLia.PocketPicture
             int y,
             bool circle)
         {
+            // An empty span (a row that the band or cap misses) paints nothing.
+            if (xstart > xend)
+            {
+                return;
+            }
             // The source pixels are read from sourceBmpData, not from pSourceRow1. The stride is
             // used to step between rows because it can differ from Width * 4.
             byte* pSource = (byte*)this.sourceBmpData.Scan0.ToPointer();

@@ -17,7 +17,8 @@ namespace SolriLia.PocketPicture
       int height=y2-y1;
       // One is added because both corner coordinates are inclusive; a click with equal corners
       // fills one pixel.
-      gr.FillRectangle(new SolidBrush(Form.PaletteSelectedColor),x1,y1,width+1,height+1);
+      using ( SolidBrush brush=new SolidBrush(Form.PaletteSelectedColor) )
+        gr.FillRectangle(brush,x1,y1,width+1,height+1);
     }
   }
 }

@@ -1480,8 +1480,8 @@ namespace SolriLia.PocketPicture
 		/// </summary>
 		private void SetNew(Bitmap bmp)
 		{
-			// SetNew disposes the displayed bitmap, the baseline and all undo bitmaps. Callers
-			// must not use them afterwards.
+			// SetNew disposes the displayed bitmap, the baseline and all undo and redo bitmaps.
+			// Callers must not use them afterwards.
 			this.Mode.ClearStatus();
 			// Clear all data.
 			if (this.BitmapZoomer.Bitmap != null)
@@ -1498,6 +1498,11 @@ namespace SolriLia.PocketPicture
 				undoBufferBitmap.Dispose();
 			}
 			undoStack.Clear();
+			foreach (Bitmap redoBufferBitmap in redoStack)
+			{
+				redoBufferBitmap.Dispose();
+			}
+			redoStack.Clear();
 			// Passing null only releases memory and leaves lastModifications pointing at a
 			// disposed bitmap until a real bitmap is set.
 			if (bmp != null)
@@ -1543,9 +1548,9 @@ namespace SolriLia.PocketPicture
 			// the newest undo entry, and a fresh copy of the changed picture takes its place.
 			if (lastModifications != null)
 			{
-				// When the stack already holds UndoStackDepth bitmaps, the oldest one is disposed
-				// to make room.
-				if (undoStack.Count == this.UndoStackDepth && undoStack.Count > 0)
+				// When the stack already holds UndoStackDepth bitmaps or more (the depth may have
+				// been lowered), the oldest ones are disposed to make room.
+				while (undoStack.Count >= this.UndoStackDepth && undoStack.Count > 0)
 				{
 					undoStack[0].Dispose();
 					undoStack.RemoveAt (0);
@@ -1616,10 +1621,12 @@ namespace SolriLia.PocketPicture
 		/// </summary>
 		public void OpenFile (string name)
 		{
+			// The file is read first, so a file that is no picture leaves the current picture
+			// and its name as they were.
+			Bitmap bmp = new Bitmap (name);
 			fileName = name;
 			this.hasUnsavedModifications = false;
 			SetNew(null);
-			Bitmap bmp = new Bitmap (fileName);
 			// The loaded image is copied into a 32 bpp RGB bitmap, the same format NewBitmap
 			// creates, and the file bitmap is disposed straight away.
 			Bitmap copyBitmap = new Bitmap(bmp.Width, bmp.Height, PixelFormat.Format32bppRgb);
@@ -1946,6 +1953,7 @@ namespace SolriLia.PocketPicture
 				this.Mode.ClearStatus();
 				PushToUndo();
 			}
+			form.Dispose();
 		}
 		#endregion
 		

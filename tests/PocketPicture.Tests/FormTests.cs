@@ -64,6 +64,15 @@ namespace PocketPicture.Tests
                 Assert.Equal(name.EndsWith("png") ? ImageFormat.Png.Guid : ImageFormat.Bmp.Guid, saved.RawFormat.Guid);
                 Assert.Equal(Color.Blue.ToArgb(), ((Bitmap)saved).GetPixel(0, 0).ToArgb());
             }
+
+            // A file that is no picture leaves the picture and its name as they were.
+            string text = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
+            File.WriteAllText(text, "no picture");
+            Assert.Throws<ArgumentException>(() => form.OpenFile(text));
+            Assert.Equal(Color.Blue.ToArgb(), form.BitmapZoomer.Bitmap.GetPixel(0, 0).ToArgb());
+            Assert.True(form.Save());
+            Assert.Equal("no picture", File.ReadAllText(text));
+            File.Delete(text);
             form.Dispose();
             File.Delete(path);
         }
@@ -153,6 +162,18 @@ namespace PocketPicture.Tests
 
             FindAction<RedoAction>(form, "Undo").DoAction();
             Assert.Equal(Color.Green.ToArgb(), form.BitmapZoomer.Bitmap.GetPixel(0, 0).ToArgb());
+
+            // A new picture leaves nothing of the old one to redo.
+            undo.DoAction();
+            form.NewBitmap(4, 4);
+            Assert.Empty(Field<List<Bitmap>>(form, "redoStack"));
+
+            // A depth lowered below the history's length trims it at the next change.
+            form.PushToUndo();
+            form.PushToUndo();
+            form.UndoStackDepth = 1;
+            form.PushToUndo();
+            Assert.Single(Field<List<Bitmap>>(form, "undoStack"));
             form.Dispose();
         }
 

@@ -65,6 +65,9 @@ namespace PocketPicture.Tests
             Drag(form, 5, 10, 30, 10);
             Assert.Equal(Color.Red.ToArgb(), At(form, 15, 10));
             Assert.Equal(White, At(form, 15, 12));
+            // A stroke dragged beside the picture paints nothing on its edge column.
+            Drag(form, -3, 2, -3, 18);
+            Assert.Equal(White, At(form, 0, 10));
             form.Dispose();
         }
 
