@@ -190,11 +190,12 @@ namespace SolriLia.CommonLibrary
             SizeF stringSize = gs.MeasureString(s, font);
 
             int iterations = -1; //so that the first time we change s (or wanted to), we have zero iterations          
-            while (stringSize.Width > spaceForText)
+            // A single '~' is as short as the string gets, even where it does not fit.
+            while (stringSize.Width > spaceForText && s.Length > 1)
             {
                 /// only remove the overlap, always keep both ends
                 /// we cannot use string.remove :( 
-                int toRemove = (int)Math.Round(s.Length * spaceForText / stringSize.Width) - iterations;
+                int toRemove = Math.Max(0, (int)Math.Round(s.Length * spaceForText / stringSize.Width) - iterations);
                 // For example, a 20-character string measuring twice spaceForText gives toRemove =
                 // 10 + 1 = 11 on the first pass, keeping 5 leading and 6 trailing characters
                 // around '~'. Each further pass re-estimates from the shortened string and
@@ -249,8 +250,14 @@ namespace SolriLia.CommonLibrary
 
         protected override void OnPaint(PaintEventArgs e)
         {            
-            e.Graphics.DrawRectangle(new Pen(ForeColor), 0, 0, Width - 1, Height - 1);
-            e.Graphics.DrawString(Text, Font, new SolidBrush(ForeColor), 5, 5);
+            using (Pen pen = new Pen(ForeColor))
+            {
+                e.Graphics.DrawRectangle(pen, 0, 0, Width - 1, Height - 1);
+            }
+            using (SolidBrush brush = new SolidBrush(ForeColor))
+            {
+                e.Graphics.DrawString(Text, Font, brush, 5, 5);
+            }
             base.OnPaint(e);
         }
 

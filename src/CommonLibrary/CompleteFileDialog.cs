@@ -287,7 +287,8 @@ namespace SolriLia.CommonLibrary
         private static List<FileInfo> GetFilesInDirectory(DirectoryInfo di, string[] extensions)
         {
             List<FileInfo> fiList = new List<FileInfo>();
-            foreach (string extension in extensions)
+            // Without a filter every file is listed.
+            foreach (string extension in extensions ?? new string[] { "*" })
             {
                 FileInfo[] fiArray = di.GetFiles(extension);
                 fiList.AddRange(fiArray);
@@ -498,7 +499,7 @@ namespace SolriLia.CommonLibrary
                         bool match = false;
                         if (!this.FolderChooseMode)
                         {
-                            List<FileInfo> fileList = GetFilesInDirectory(di, ((FilterItem)(this.filterComboBox.SelectedItem)).FilterMasks);
+                            List<FileInfo> fileList = GetFilesInDirectory(di, this.filterComboBox.SelectedItem == null ? null : ((FilterItem)(this.filterComboBox.SelectedItem)).FilterMasks);
                             // As above, only a file whose name starts with the typed part completes it.
                             fileList.RemoveAll(delegate(FileInfo file) { return !file.Name.StartsWith(fileName, StringComparison.CurrentCultureIgnoreCase); });
                             if (fileList.Count > 0)
@@ -557,7 +558,7 @@ namespace SolriLia.CommonLibrary
 				}
 				Directory.CreateDirectory(result);
 			}
-			else if (saveAsDialog && newFile == true)
+			else if (saveAsDialog && newFile == true && filterComboBox.SelectedItem != null)
 			{
 				bool ext = false;
 				foreach (string mask in ((FilterItem)filterComboBox.SelectedItem).FilterMasks)
@@ -746,7 +747,10 @@ namespace SolriLia.CommonLibrary
 		{
 			// Long paths are shortened to fit the label width.
 			string s = Utility.CutDownStringToFitWidth(CurrentPath, e.Graphics, this.label1.Font, this.filePathLabel.ClientSize.Width);
-			e.Graphics.DrawString(s, this.Font, new SolidBrush(this.label1.ForeColor), 1, 1);
+			using (SolidBrush brush = new SolidBrush(this.label1.ForeColor))
+			{
+				e.Graphics.DrawString(s, this.Font, brush, 1, 1);
+			}
 		}
 
 		private void filesListView_Click(object sender, System.EventArgs e)

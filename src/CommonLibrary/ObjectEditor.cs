@@ -132,8 +132,8 @@ namespace SolriLia.CommonLibrary
         /// </summary>
         private void button1_Click(object sender, System.EventArgs e)
         {
-            // if the type was changed - reset the value
-            if (currentType != comboBox1.SelectedItem)
+            // if the type was changed - reset the value; with no type chosen the value stays
+            if (comboBox1.SelectedItem != null && currentType != comboBox1.SelectedItem)
             {
                 // A reference comparison is enough because the Null item is the NullString
                 // constant itself.

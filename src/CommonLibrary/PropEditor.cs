@@ -652,8 +652,9 @@ namespace SolriLia.CommonLibrary {
       l.Width = 100;
       parent.Controls.Add( l );
 
-      // create combobox
+      // create combobox; its Tag holds the offered choices, in the order of its items
       ComboBox cb = new ComboBox();
+      ArrayList offered = new ArrayList();
       cb.BeginUpdate();
       for( int i = 0; i < this.list.Count; i++ ) {
         Object o = this.list[i];
@@ -661,12 +662,14 @@ namespace SolriLia.CommonLibrary {
         // Only choices whose runtime type fits the property type are offered.
         if( propType.IsAssignableFrom( o.GetType() ) ) {
           cb.Items.Add( this.labelList[i] );
+          offered.Add( o );
         }
       }
       cb.EndUpdate();
+      cb.Tag = offered;
       // IndexOf uses Equals, so a boxed enum value matches its constant. A value not in the list
       // leaves nothing selected.
-      cb.SelectedIndex = this.list.IndexOf( value );
+      cb.SelectedIndex = offered.IndexOf( value );
       cb.Top = top;
       cb.Left = l.Width + l.Left + 1;
       parent.Controls.Add( cb );
@@ -685,7 +688,7 @@ namespace SolriLia.CommonLibrary {
       object newValue = null;
       // No selection yields null.
       if( cb.SelectedIndex != -1 ) {
-        newValue = this.list[cb.SelectedIndex];
+        newValue = ((IList)cb.Tag)[cb.SelectedIndex];
       }
       OK = true;
 
@@ -944,13 +947,14 @@ namespace SolriLia.CommonLibrary {
       // if nested object is a list...
       if( this.nestedObject is IList ) {
         Type objType = this.nestedObject.GetType();
-        // Expects a generic list: the first type argument is the element type, so List<T> edits T
-        // items.
-        Type elementType = objType.GetGenericArguments()[0];
+        // A generic list or an array names its element type, so List<T> and T[] edit T items;
+        // other lists edit objects.
+        Type listType = objType.GetInterface( "IList`1" );
+        Type elementType = listType == null ? typeof(object) : listType.GetGenericArguments()[0];
         this.propertyEditors.EditList( (IList)this.nestedObject, elementType );
 
       // ...or an object
-      } else {
+      } else if( this.nestedObject != null ) {
         this.propertyEditors.EditObject( this.nestedObject );
       }
     }
@@ -1132,6 +1136,7 @@ namespace SolriLia.CommonLibrary {
       List<Type> types = TypeTree.theTree.GetDerivedTypes( type );
       Props l = new Props( list, types.ToArray(), this );
       l.ShowDialog();
+      l.Dispose();
 
       return true;
     }

@@ -39,6 +39,10 @@ namespace SolriLia.CommonLibrary
 			{
 				if (scrollableControl != value) 
 				{
+					if (scrollableControl != null) 
+					{
+						scrollableControl.Control.Parent = null;
+					}
 					scrollableControl = value;
 					if (scrollableControl != null) 
 					{

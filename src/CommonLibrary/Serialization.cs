@@ -68,7 +68,7 @@ namespace SolriLia.CommonLibrary
       ser.SaveObject(obj, sw);
       s.Seek(0, SeekOrigin.Begin);
       BinaryReader sr = new BinaryReader(s);
-      object result = ser.LoadObject(sr);
+      object result = ser.LoadObject(sr, typeof(object));
       s.Close();
       return result;
     }
@@ -343,12 +343,13 @@ namespace SolriLia.CommonLibrary
     /// Load an object from a stream.
     /// </summary>
     /// <param name="stream"></param>
+    /// <param name="baseType">Type that the loaded object must have or derive from.</param>
     /// <returns></returns>
-    public object LoadObject(BinaryReader stream)
+    public object LoadObject(BinaryReader stream, Type baseType)
     {
       // read type
       string typename = stream.ReadString();
-      return LoadObject(stream, typename);
+      return LoadObject(stream, typename, baseType);
     }
 
     /// <summary>
@@ -356,8 +357,9 @@ namespace SolriLia.CommonLibrary
     /// </summary>
     /// <param name="stream"></param>
     /// <param name="typeName">Type name.</param>
+    /// <param name="baseType">Type that the loaded object must have or derive from.</param>
     /// <returns></returns>
-    public object LoadObject(BinaryReader stream, string typeName)
+    public object LoadObject(BinaryReader stream, string typeName, Type baseType)
     {
       string typename = typeName;
 
@@ -372,6 +374,10 @@ namespace SolriLia.CommonLibrary
       }
       if (type == null) {
         type = FindLoadedType(typename);
+      }
+      // only a type that the property or collection can hold is created
+      if (type == null || !baseType.IsAssignableFrom(type)) {
+        throw new SerializeFormatException("Type " + typename + " found where " + baseType.FullName + " is expected");
       }
 
       // retrieve constructor without arguments
@@ -508,10 +514,11 @@ namespace SolriLia.CommonLibrary
     /// <summary>
     /// Load a property value.
     /// </summary>
+    /// <param name="baseType">Type that the loaded value must have or derive from.</param>
     /// <param name="asObject">Whether to load class as an object.</param>
     /// <param name="stream">Input stream.</param>
     /// <returns>Loaded value.</returns>
-    public object LoadValue(bool asObject, BinaryReader stream, string errorContext)
+    public object LoadValue(Type baseType, bool asObject, BinaryReader stream, string errorContext)
     {
       // read Type
       string typename = stream.ReadString();
@@ -526,6 +533,9 @@ namespace SolriLia.CommonLibrary
       }
       if (type == null) {
         type = FindLoadedType(typename);
+      }
+      if (type == null || !baseType.IsAssignableFrom(type)) {
+        throw new SerializeFormatException("Type " + typename + " found in " + errorContext + " where " + baseType.FullName + " is expected");
       }
       return LoadValue(type, false, asObject, stream, errorContext);
     }
@@ -547,9 +557,9 @@ namespace SolriLia.CommonLibrary
         if (asObject)
         {
           if (loadType) {
-            return LoadObject(stream);
+            return LoadObject(stream, type);
           } else {
-            return LoadObject(stream, type.FullName);
+            return LoadObject(stream, type.FullName, type);
           }
         }
         UniqueNameAttribute[] uniqueName = (UniqueNameAttribute[])type.GetCustomAttributes(typeof(UniqueNameAttribute), true);
@@ -622,6 +632,9 @@ namespace SolriLia.CommonLibrary
     {
       // clear list
       list.Clear();
+      // a generic list names the type of its items
+      Type listType = list.GetType().GetInterface("IList`1");
+      Type itemType = listType == null ? typeof(object) : listType.GetGenericArguments()[0];
       // get list entries
       for (string name = stream.ReadString(); name != "End of collection"; name = stream.ReadString())
       {
@@ -630,12 +643,9 @@ namespace SolriLia.CommonLibrary
           throw new SerializeFormatException("\"New object\" expected but " + name + " found");
         }
         // read value
-        object o2 = LoadValue(true, stream, "collection");
-        if (!list.Contains(o2))
-        {
-          // add object to list
-          list.Add(o2);
-        }
+        object o2 = LoadValue(itemType, true, stream, "collection");
+        // add object to list
+        list.Add(o2);
       }
     }
 
@@ -664,6 +674,9 @@ namespace SolriLia.CommonLibrary
     {
       // clear list
       list.Clear();
+      // a generic dictionary names the types of its keys and values
+      Type dictionaryType = list.GetType().GetInterface("IDictionary`2");
+      Type[] pairTypes = dictionaryType == null ? new Type[] { typeof(object), typeof(object) } : dictionaryType.GetGenericArguments();
       // get list entries
       for (string name = stream.ReadString(); name != "End of collection"; name = stream.ReadString())
       {
@@ -672,8 +685,8 @@ namespace SolriLia.CommonLibrary
           throw new SerializeFormatException("\"New pair\" expected but " + name + " found");
         }
         // read value
-        object key = LoadValue(true, stream, "dictionary key");
-        object value = LoadValue(true, stream, "dictionary value");
+        object key = LoadValue(pairTypes[0], true, stream, "dictionary key");
+        object value = LoadValue(pairTypes[1], true, stream, "dictionary value");
         if (!list.Contains(key))
         {
           // add object to list

@@ -51,6 +51,7 @@ namespace SolriLia.CommonLibrary {
 					c.MouseDown -= ControlsMouseDown;
 				}
 			}
+			this.attachedList.Clear();
 		}
 
 		public void LayoutPanels() {

@@ -427,9 +427,10 @@ namespace SolriLia.CommonLibrary
 				// to the given width and the height follows from it.
 				if (aw * li.MaxWidth - maxWidth > spanSize / 2)
 				{
-					// If maxWidth is smaller than one element, aw becomes 0 and the division below
-					// yields an infinite row count.
+					// At least one column is kept, even where maxWidth is smaller than one element,
+					// so that the row count below never divides by zero.
 					aw = (int) Math.Floor((double) maxWidth / (double) li.MaxWidth);
+					if (aw == 0) aw = 1;
 					ah = (int) Math.Ceiling((double) childElements.Count / (double) aw);
 					return new Size(maxWidth, ah * li.MaxHeight);
 				}
@@ -475,6 +476,7 @@ namespace SolriLia.CommonLibrary
 					if (aw * li.MaxWidth - maxWidth > spanSize / 2)
 					{
 						aw = (int) Math.Floor((double) maxWidth / (double) li.MaxWidth);
+						if (aw == 0) aw = 1;
 						ah = (int) Math.Ceiling((double) childElements.Count / (double) aw);
 						MessageBox.Show("Cannot fit in width. Set Col count "+ah.ToString()+ " row count"+aw.ToString());
 						return new Size(maxWidth, ah * li.MaxHeight);
@@ -733,7 +735,10 @@ namespace SolriLia.CommonLibrary
 			int left=rect.Left;
 			int top=rect.Top;
 
-			g.FillRectangle(new SolidBrush(this.BackColor), 0, 0, rect.Width, rect.Height);
+			using (SolidBrush brush = new SolidBrush(this.BackColor))
+			{
+				g.FillRectangle(brush, 0, 0, rect.Width, rect.Height);
+			}
 
 			foreach(ToolPanelElement te in this.childElements)
 			{

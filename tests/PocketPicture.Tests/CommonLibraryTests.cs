@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
@@ -6,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using SolriLia.CommonLibrary;
+using SolriLia.PocketPicture;
 using Xunit;
 
 namespace PocketPicture.Tests
@@ -64,6 +66,11 @@ namespace PocketPicture.Tests
                 .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
         }
 
+        private static void Click(Control c)
+        {
+            c.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { EventArgs.Empty });
+        }
+
         [Fact]
         public void SerializationKeepsMarkedProperties()
         {
@@ -79,14 +86,14 @@ namespace PocketPicture.Tests
         {
             Options o = new Options();
             o.Inner.Zoom = 3;
-            o.Sizes.AddRange(new[] { 4, 1, 9 });
+            o.Sizes.AddRange(new[] { 4, 1, 9, 4 });
             o.Recent.Add("a.png");
             o.Widths["pen"] = 2;
             o.Widths["eraser"] = 8;
             Options loaded = new Options();
             loaded.Sizes.Add(99);
             new Serialization().LoadObjProperties(loaded, new BinaryReader(Save(o, true)));
-            Assert.Equal(new[] { 4, 1, 9 }, loaded.Sizes);
+            Assert.Equal(new[] { 4, 1, 9, 4 }, loaded.Sizes);
             Assert.Equal(new[] { "a.png" }, loaded.Recent);
             Assert.Equal(8, loaded.Widths["eraser"]);
             Assert.Equal(2, loaded.Widths.Count);
@@ -101,6 +108,8 @@ namespace PocketPicture.Tests
             Assert.Throws<SerializeFormatException>(() => s.LoadObjProperties(new Options(), Strings("Sizes", "x")));
             Assert.Throws<SerializeFormatException>(() => s.LoadObjProperties(new Options(), Strings("Widths", "x")));
             Assert.Throws<SerializeFormatException>(() => s.LoadObjLink(Strings("Some.Type", "name")));
+            // a list of names holds no options object
+            Assert.Throws<SerializeFormatException>(() => s.LoadObjProperties(new Options(), Strings("Recent", "New object", typeof(OldOptions).FullName, "End of properties")));
         }
 
         [Fact]
@@ -303,6 +312,9 @@ namespace PocketPicture.Tests
             OwnerDrawnListBox list = new OwnerDrawnListBox();
             CompleteFileDialog.ReadDirectoryContent(dir, list, true, false, null, new[] { "*.png", "*.bmp" });
             Assert.Equal("..:2:0 a:0:0 b:0:0 pic.bmp:1:7 x.png:1:5", Listing(list));
+            // as before a filter is set
+            CompleteFileDialog.ReadDirectoryContent(dir, list, true, false, null, null);
+            Assert.Equal("..:2:0 a:0:0 b:0:0 notes.txt:1:9 pic.bmp:1:7 x.png:1:5", Listing(list));
             Directory.Delete(dir, true);
         }
 
@@ -368,6 +380,66 @@ namespace PocketPicture.Tests
             Assert.Null(((PictureBox)dialog.PreviewControl).Image);
             dialog.Dispose();
             Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void FileListDrawsInADialogAsNarrowAsASmallScreen()
+        {
+            string dir = TempFolder("x.png");
+            CompleteFileDialog dialog = ShowFileDialog(dir, "PNG file (*.png)|*.png");
+            dialog.ClientSize = new Size(240, 196);
+            OwnerDrawnListBox list = Field<OwnerDrawnListBox>(dialog, "filesListView");
+            list.DrawToBitmap(new Bitmap(list.Width, list.Height), new Rectangle(Point.Empty, list.Size));
+            dialog.Dispose();
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void ListEditorWritesBackTheChoiceShown()
+        {
+            ListEditor editor = new ListEditor(typeof(object), new ArrayList { "none", 5, 7 }, new ArrayList { "none", "five", "seven" }, false);
+            int height;
+            ComboBox combo = (ComboBox)editor.CreateEditor(new PropertyEditors(), "Zoom", "Zoom", typeof(int), null, 5, new Panel(), 0, out height);
+            Assert.Equal("five", combo.SelectedItem);
+            combo.SelectedIndex = 1;
+            bool ok;
+            Assert.Equal(7, editor.GetValueFromEditor(combo, "Zoom", null, out ok));
+        }
+
+        public class Shape { }
+        public class Circle : Shape { }
+
+        [Fact]
+        public void ObjectEditorButtonEditsAValueOfATypeNotOffered()
+        {
+            Circle circle = new Circle();
+            ObjectEditor editor = new ObjectEditor(new PropertyEditors(), "Frame", "Frame", typeof(Shape), null, circle);
+            bool edited = false;
+            TestForm.AnswerDialog(dialog => { edited = true; dialog.Close(); });
+            Click(editor.Controls.OfType<Button>().Single());
+            Assert.True(edited);
+            Assert.Same(circle, editor.value);
+        }
+
+        [Fact]
+        public void NestedButtonOpensTheListEditorForAnArray()
+        {
+            NestedButton button = new NestedButton { PropertyEditors = new PropertyEditors(), NestedObject = new[] { 4, 1, 9 } };
+            int rows = 0;
+            TestForm.AnswerDialog(dialog => { rows = dialog.Controls.OfType<ListBox>().Single().Items.Count; dialog.Close(); });
+            Click(button);
+            Assert.Equal(3, rows);
+        }
+
+        [Fact]
+        public void ScrollBoxShowsOnlyTheControlLastGiven()
+        {
+            ScrollBox box = new ScrollBox();
+            BitmapZoomer first = new BitmapZoomer(), second = new BitmapZoomer();
+            box.ScrollableControl = first;
+            box.ScrollableControl = second;
+            Assert.Null(first.Parent);
+            Assert.Same(box, second.Parent);
         }
     }
 }
