@@ -368,17 +368,7 @@ namespace SolriLia.CommonLibrary
         return null;
       }
       // retrieve type based on identifying string
-      Type type = Type.GetType(typename);
-      if (type == null) {
-        type = Type.GetType("SolriLia."+typename);
-      }
-      if (type == null) {
-        type = FindLoadedType(typename);
-      }
-      // only a type that the property or collection can hold is created
-      if (type == null || !baseType.IsAssignableFrom(type)) {
-        throw new SerializeFormatException("Type " + typename + " found where " + baseType.FullName + " is expected");
-      }
+      Type type = FindLoadableType(typename, baseType, "");
 
       // retrieve constructor without arguments
       ConstructorInfo first = (ConstructorInfo)type.GetConstructor(new Type[0]);
@@ -496,19 +486,27 @@ namespace SolriLia.CommonLibrary
     }
 
     /// <summary>
-    /// Finds a type by its full name among the loaded assemblies, so that the types of the
-    /// program that uses this library are found too.
+    /// Finds the type that a stream names, also among the loaded assemblies, so that the types
+    /// of the program that uses this library are found too. Only a type that the property or
+    /// collection (baseType) can hold is accepted.
     /// </summary>
-    private static Type FindLoadedType(string typename)
+    private static Type FindLoadableType(string typename, Type baseType, string place)
     {
+      Type type = Type.GetType(typename);
+      if (type == null) {
+        type = Type.GetType("SolriLia."+typename);
+      }
       foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
       {
-        Type type = assembly.GetType(typename);
         if (type != null) {
-          return type;
+          break;
         }
+        type = assembly.GetType(typename);
       }
-      return null;
+      if (type == null || !baseType.IsAssignableFrom(type)) {
+        throw new SerializeFormatException("Type " + typename + " found" + place + " where " + baseType.FullName + " is expected");
+      }
+      return type;
     }
 
     /// <summary>
@@ -527,16 +525,7 @@ namespace SolriLia.CommonLibrary
         return null;
       }
       // get type that was stored into load stream
-      Type type = Type.GetType(typename);
-      if (type == null) {
-        type = Type.GetType("SolriLia."+typename);
-      }
-      if (type == null) {
-        type = FindLoadedType(typename);
-      }
-      if (type == null || !baseType.IsAssignableFrom(type)) {
-        throw new SerializeFormatException("Type " + typename + " found in " + errorContext + " where " + baseType.FullName + " is expected");
-      }
+      Type type = FindLoadableType(typename, baseType, " in " + errorContext);
       return LoadValue(type, false, asObject, stream, errorContext);
     }
 

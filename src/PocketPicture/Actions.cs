@@ -413,16 +413,7 @@ namespace SolriLia.PocketPicture
                 dlg.Filter = "Image Files (*.BMP;*.JPG;*.PNG;*.GIF)|*.bmp;*.jpg;*.gif;*.png|All files (*.*)|*.*";
 
                 if (dlg.ShowDialog() == DialogResult.OK)
-                {
-                    try
-                    {
-                        Form.OpenFile(dlg.FileName);
-                    }
-                    catch (ArgumentException)
-                    {
-                        MessageBox.Show("This file is not a picture that can be opened.");
-                    }
-                }
+                    OpenChosenFile(dlg.FileName);
                 dlg.Dispose();
             }
             else
@@ -447,19 +438,27 @@ namespace SolriLia.PocketPicture
                     // OpenFile, so it is kept even if opening fails.
                     Microsoft.Win32.Registry.SetValue("HKEY_CURRENT_USER\\Software\\PocketPicture", "LastDirectory", initialDirectory);
 
-                    try
-                    {
-                        Form.OpenFile(dlg.FileName);
-                    }
-                    catch (ArgumentException)
-                    {
-                        MessageBox.Show("This file is not a picture that can be opened.");
-                    }
+                    OpenChosenFile(dlg.FileName);
                 }
                 dlg.Dispose();
             }
 
             base.DoAction();
+        }
+
+        /// <summary>
+        /// Opens the chosen file, or says that it is no picture; the current picture then stays.
+        /// </summary>
+        private void OpenChosenFile(string fileName)
+        {
+            try
+            {
+                Form.OpenFile(fileName);
+            }
+            catch (ArgumentException)
+            {
+                MessageBox.Show("This file is not a picture that can be opened.");
+            }
         }
     }
 
