@@ -202,8 +202,7 @@ namespace SolriLia.CommonLibrary
                 // subtracts one more.
                 int toStay = s.Length - toRemove;
 
-                string result1 = s.Substring(0, toRemove / 2) + '~' + s.Substring(toStay + toRemove / 2);
-                s = result1;
+                s = s.Substring(0, toRemove / 2) + '~' + s.Substring(toStay + toRemove / 2);
                 stringSize = gs.MeasureString(s, font);
                 iterations++;
             }

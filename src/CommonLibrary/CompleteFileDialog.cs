@@ -290,8 +290,7 @@ namespace SolriLia.CommonLibrary
             // Without a filter every file is listed.
             foreach (string extension in extensions ?? new string[] { "*" })
             {
-                FileInfo[] fiArray = di.GetFiles(extension);
-                fiList.AddRange(fiArray);
+                fiList.AddRange(di.GetFiles(extension));
             }
             fiList.Sort(new Comparison<FileInfo>(CompareFiles));
             return fiList;

@@ -1045,7 +1045,7 @@ namespace SolriLia.CommonLibrary {
       // ancestor until it reaches mostParentType, so mostParentType must lie on the type's base
       // chain. An interface root takes the type directly as a child. Example: AddType(A, C) with C
       // : B : A creates nodes C, B and A and links A to B to C.
-      if( (object)mostParentType != (object)type ) {
+      if( mostParentType != type ) {
         TypeTreeNode newParent;
         if( mostParentType.IsInterface ) {
           newParent = AddType( mostParentType, mostParentType );

@@ -128,7 +128,6 @@ namespace SolriLia.CommonLibrary
 
       foreach (PropertyInfo pi in properties)
       {
-        Type pt = pi.PropertyType;
         DoNotSerializeAttribute dnsa = (DoNotSerializeAttribute)Attribute.GetCustomAttribute(pi, typeof(DoNotSerializeAttribute));
         if (dnsa != null)
         {
@@ -247,7 +246,7 @@ namespace SolriLia.CommonLibrary
       // read all properties
       for (string name = stream.ReadString(); name != "End of properties"; name = stream.ReadString())
       {
-        PropertyInfo pi = (PropertyInfo)t.GetProperty(name);
+        PropertyInfo pi = t.GetProperty(name);
         if (pi == null)
         {
           throw new SerializeFormatException("Loaded serialized property " + name + " for object " + obj.GetType().FullName + " that is not contained in that type");
@@ -361,19 +360,17 @@ namespace SolriLia.CommonLibrary
     /// <returns></returns>
     public object LoadObject(BinaryReader stream, string typeName, Type baseType)
     {
-      string typename = typeName;
-
-      if (typename == "null")
+      if (typeName == "null")
       {
         return null;
       }
       // retrieve type based on identifying string
-      Type type = FindLoadableType(typename, baseType, "");
+      Type type = FindLoadableType(typeName, baseType, "");
 
       // retrieve constructor without arguments
-      ConstructorInfo first = (ConstructorInfo)type.GetConstructor(new Type[0]);
+      ConstructorInfo constructor = type.GetConstructor(new Type[0]);
       // invoke constructor
-      object newObj =  first.Invoke(null);
+      object newObj =  constructor.Invoke(null);
 
       LoadObjProperties(newObj, stream);
 
@@ -382,7 +379,7 @@ namespace SolriLia.CommonLibrary
       if (uniqueName.Length > 0)
       {
         // if the class has a unique name, add it to the dictionary
-        string key = typename + "&&" + (string)type.GetProperty("Name").GetValue(newObj, null);
+        string key = typeName + "&&" + (string)type.GetProperty("Name").GetValue(newObj, null);
         if (loadedObjects.ContainsKey(key))
         {
           MessageBox.Show("Loaded objects already contain " + key);
@@ -463,17 +460,16 @@ namespace SolriLia.CommonLibrary
       if (type.Equals(typeof(Color)))
       {
         Color c = (Color)value;
-        stream.Write((Int32)c.ToArgb());
+        stream.Write(c.ToArgb());
         return;
       }
       if (type.Equals(typeof(String)))
       {
-        object valueObj = value;
-        if (valueObj == null)
+        if (value == null)
         {
           stream.Write("");
         } else {
-          stream.Write((String)valueObj);
+          stream.Write((String)value);
         }
         return;
       }
@@ -581,7 +577,7 @@ namespace SolriLia.CommonLibrary
       }
       else if (type.Equals(typeof(String)))
       {
-        result = (String)stream.ReadString();
+        result = stream.ReadString();
       }
       else if (type.IsEnum)
       {
@@ -632,9 +628,9 @@ namespace SolriLia.CommonLibrary
           throw new SerializeFormatException("\"New object\" expected but " + name + " found");
         }
         // read value
-        object o2 = LoadValue(itemType, true, stream, "collection");
+        object item = LoadValue(itemType, true, stream, "collection");
         // add object to list
-        list.Add(o2);
+        list.Add(item);
       }
     }
 

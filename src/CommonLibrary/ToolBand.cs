@@ -68,7 +68,7 @@ namespace SolriLia.CommonLibrary {
 					totalArea += t.Area;
 				} else if (c is IDropDownControl) {
 					IDropDownControl dd = (IDropDownControl) c;
-					totalArea += (float) dd.Area;
+					totalArea += dd.Area;
 				}
 			}
 

@@ -823,8 +823,7 @@ namespace SolriLia.CommonLibrary
 			size.Width+=parentPanel.SpanSize;
 			size.Height+=parentPanel.SpanSize;
 
-			Rectangle r=Screen.PrimaryScreen.WorkingArea;
-			int ScreenWidth=r.Width;
+			int ScreenWidth=Screen.PrimaryScreen.WorkingArea.Width;
 			int ScreenHeight=Screen.PrimaryScreen.WorkingArea.Height;
 
 			if(toolBand.Dock==DockStyle.Left)
@@ -1027,9 +1026,9 @@ namespace SolriLia.CommonLibrary
 				{
 					left = 0;
 				}
-				else if (left + optimalSize.Width > (int)Screen.PrimaryScreen.WorkingArea.Width)
+				else if (left + optimalSize.Width > Screen.PrimaryScreen.WorkingArea.Width)
 				{
-					left = (int)Screen.PrimaryScreen.WorkingArea.Width - optimalSize.Width;
+					left = Screen.PrimaryScreen.WorkingArea.Width - optimalSize.Width;
 				}
 
 				if (top == 0)

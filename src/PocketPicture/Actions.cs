@@ -226,8 +226,7 @@ namespace SolriLia.PocketPicture
             if (imageIndex == -1)
             {
                 /// make an image with text instead
-                System.Drawing.Size imageSize = Form.ImageList.ImageSize;
-                Bitmap bmp = new Bitmap(imageSize.Width, Form.ImageList.ImageSize.Height);
+                Bitmap bmp = new Bitmap(Form.ImageList.ImageSize.Width, Form.ImageList.ImageSize.Height);
                 Graphics gr = Graphics.FromImage(bmp);
                 gr.FillRectangle(new SolidBrush(Color.White), 0, 0, Form.ImageList.ImageSize.Width, Form.ImageList.ImageSize.Height);
                 DrawImage(gr);

@@ -155,7 +155,7 @@ namespace SolriLia.PocketPicture
         {
             this.ParentName = "Selection1";
             this.Name = "Copy to clipboard";
-			ImageName = "CopyAction"; ;
+			ImageName = "CopyAction";
             Hint = "Copy selection to clipboard";
         }
 
