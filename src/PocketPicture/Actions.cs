@@ -369,8 +369,8 @@ namespace SolriLia.PocketPicture
             SizeForm dlg = new SizeForm();
             // The dialog offers the size from the last confirmed New, with 32 as the fallback when
             // the value or the key is absent.
-            dlg.WidthEdit = Convert.ToInt32(Microsoft.Win32.Registry.GetValue("HKEY_CURRENT_USER\\Software\\PocketPicture", "ImageWidth", 32) ?? 32);
-            dlg.HeightEdit = Convert.ToInt32(Microsoft.Win32.Registry.GetValue("HKEY_CURRENT_USER\\Software\\PocketPicture", "ImageHeight", 32) ?? 32);
+            dlg.WidthEdit = Convert.ToInt32(Microsoft.Win32.Registry.GetValue(PocketPictureForm.RegKey, "ImageWidth", 32) ?? 32);
+            dlg.HeightEdit = Convert.ToInt32(Microsoft.Win32.Registry.GetValue(PocketPictureForm.RegKey, "ImageHeight", 32) ?? 32);
             // The resize option of this dialog does not apply to a new picture, so it is hidden.
             dlg.ResizeCheck.Visible = false;
 
@@ -378,8 +378,8 @@ namespace SolriLia.PocketPicture
             {
                 // The size is stored only on OK, so cancelling keeps the previously remembered
                 // size.
-                Microsoft.Win32.Registry.SetValue("HKEY_CURRENT_USER\\Software\\PocketPicture", "ImageWidth", dlg.WidthEdit);
-                Microsoft.Win32.Registry.SetValue("HKEY_CURRENT_USER\\Software\\PocketPicture", "ImageHeight", dlg.HeightEdit);
+                Microsoft.Win32.Registry.SetValue(PocketPictureForm.RegKey, "ImageWidth", dlg.WidthEdit);
+                Microsoft.Win32.Registry.SetValue(PocketPictureForm.RegKey, "ImageHeight", dlg.HeightEdit);
                 Form.NewBitmap(dlg.WidthEdit, dlg.HeightEdit);
             }
             dlg.Dispose();
@@ -418,7 +418,7 @@ namespace SolriLia.PocketPicture
             else
             {
                 /// custom dialog
-                string initialDirectory = (string)Microsoft.Win32.Registry.GetValue("HKEY_CURRENT_USER\\Software\\PocketPicture", "LastDirectory", "\\My Documents");
+                string initialDirectory = (string)Microsoft.Win32.Registry.GetValue(PocketPictureForm.RegKey, "LastDirectory", "\\My Documents");
 
                 // LastDirectory is cast to string above, so it must hold a string. "\\My
                 // Documents" is used when the value is absent.
@@ -435,7 +435,7 @@ namespace SolriLia.PocketPicture
                     // This stores the folder of the chosen file, so "\\My Documents\\a.bmp" gives
                     // "\\My Documents" and the next Open starts there. It is written before
                     // OpenFile, so it is kept even if opening fails.
-                    Microsoft.Win32.Registry.SetValue("HKEY_CURRENT_USER\\Software\\PocketPicture", "LastDirectory", initialDirectory);
+                    Microsoft.Win32.Registry.SetValue(PocketPictureForm.RegKey, "LastDirectory", initialDirectory);
 
                     OpenChosenFile(dlg.FileName);
                 }
@@ -563,7 +563,7 @@ namespace SolriLia.PocketPicture
                 ser.SerializeOnlyMarkedAsSerializable = true;
                 System.IO.MemoryStream strm = new System.IO.MemoryStream();
                 ser.SaveObjProperties(Form, new System.IO.BinaryWriter(strm));
-                Microsoft.Win32.Registry.SetValue("HKEY_CURRENT_USER\\Software\\PocketPicture", "OtherOptions", strm.ToArray());
+                Microsoft.Win32.Registry.SetValue(PocketPictureForm.RegKey, "OtherOptions", strm.ToArray());
                 
                 /// recreate user interface
                 CloseDropDownOnClick = !originalFullScreenMode; /// workaround :(

@@ -540,11 +540,11 @@ namespace SolriLia.PocketPicture
 			int border = 0;
 			if(updateSelection)
 			{
-				border = 3 * 2;
+				border = SelectionRectThickness * 2;
 			}
 			// Below 100 percent, scaled coordinates round down, so a one-pixel margin covers the
 			// truncated edges.
-			if(zoomFactor < 100)
+			if(zoomFactor < ZoomFactorUnit)
 			{
 				border += 1;
 			}

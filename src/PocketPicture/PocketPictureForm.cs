@@ -818,7 +818,7 @@ namespace SolriLia.PocketPicture
 			// Read pen with.
 			this.penWidth = Convert.ToInt32(Registry.GetValue (RegKey, "PenWidth", 1));
 
-			this.BitmapZoomer.ZoomFactor = 100;
+			this.BitmapZoomer.ZoomFactor = BitmapZoomer.ZoomFactorUnit;
 			
 			MainMenu = new ToolMenu ("MainToolBar", this.MainToolBar);
 			Contours = new ToolMenu ("Contours", this.toolPanel1);
@@ -1899,8 +1899,8 @@ namespace SolriLia.PocketPicture
 				// The view scrolls so the selection sits 5 px in from the corner at the new zoom.
 				// For example, X 40 at 200 % gives (40 - 5) * 200 / 100 = 70.
 				this.ScrollBox.Position = new System.Drawing.Point(
-				    (BitmapZoomer.SelectionRect.X - 5) * BitmapZoomer.ZoomFactor / 100,
-					(BitmapZoomer.SelectionRect.Y - 5) * BitmapZoomer.ZoomFactor / 100);
+				    (BitmapZoomer.SelectionRect.X - 5) * BitmapZoomer.ZoomFactor / BitmapZoomer.ZoomFactorUnit,
+					(BitmapZoomer.SelectionRect.Y - 5) * BitmapZoomer.ZoomFactor / BitmapZoomer.ZoomFactorUnit);
 			}
 		}
 		#endregion

@@ -281,8 +281,8 @@ namespace SolriLia.PocketPicture
             // Converts the scroll offset from zoomed pixels to picture pixels, where ZoomFactor is
             // a percentage: a scroll of 300 at 200% gives 150, so the paste lands at the top-left
             // of the visible area.
-            int x = (Form.BitmapZoomer.XScroll * 100) / Form.BitmapZoomer.ZoomFactor;
-            int y = (Form.BitmapZoomer.YScroll * 100) / Form.BitmapZoomer.ZoomFactor;
+            int x = (Form.BitmapZoomer.XScroll * BitmapZoomer.ZoomFactorUnit) / Form.BitmapZoomer.ZoomFactor;
+            int y = (Form.BitmapZoomer.YScroll * BitmapZoomer.ZoomFactorUnit) / Form.BitmapZoomer.ZoomFactor;
             Form.BitmapZoomer.SelectionRect = new Rectangle(x, y, bmp.Width, bmp.Height);
             tool.Selection = bmp;
             tool.CopyOrMoveSelection(x, y);

@@ -14,14 +14,14 @@ namespace SolriLia.PocketPicture
 
         public override void DoAction()
         {
-            int yfactor;
             int xfactor;
+            int yfactor;
 
-            // Zoom factors are percentages. The names are swapped: yfactor comes from widths. One
-            // pixel is taken off each dimension, and the result is clamped to at least 1.
-            yfactor = (Form.ScrollBox.Width - 1) * 100 / Form.BitmapZoomer.Bitmap.Width;
-            xfactor = (Form.ScrollBox.Height - 1) * 100 / Form.BitmapZoomer.Bitmap.Height;
-            int factor = Math.Min(yfactor, xfactor);
+            // Zoom factors are percentages. One pixel is taken off each dimension, and the result
+            // is clamped to at least 1.
+            xfactor = (Form.ScrollBox.Width - 1) * BitmapZoomer.ZoomFactorUnit / Form.BitmapZoomer.Bitmap.Width;
+            yfactor = (Form.ScrollBox.Height - 1) * BitmapZoomer.ZoomFactorUnit / Form.BitmapZoomer.Bitmap.Height;
+            int factor = Math.Min(xfactor, yfactor);
 
             if (factor < 1)
             {
