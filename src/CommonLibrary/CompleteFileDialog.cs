@@ -279,9 +279,9 @@ namespace SolriLia.CommonLibrary
             return string.Compare(di1.Name, di2.Name);
         }
 
-        private static int CompareFiles(FileInfo di1, FileInfo di2)
+        private static int CompareFiles(FileInfo fi1, FileInfo fi2)
         {
-            return string.Compare(di1.Name, di2.Name);
+            return string.Compare(fi1.Name, fi2.Name);
         }
 
         private static List<FileInfo> GetFilesInDirectory(DirectoryInfo di, string[] extensions)
@@ -323,7 +323,7 @@ namespace SolriLia.CommonLibrary
 
 		}
 
-        public static void ReadDirectoryContent(string directory, OwnerDrawnListBox filesListView, bool addUp, bool subdirectoriessOnly, string childDirectory, string[] filterMasks)
+        public static void ReadDirectoryContent(string directory, OwnerDrawnListBox filesListView, bool addUp, bool subdirectoriesOnly, string childDirectory, string[] filterMasks)
         {
             filesListView.Items.Clear();
             filesListView.SelectedIndex = -1;
@@ -345,7 +345,7 @@ namespace SolriLia.CommonLibrary
                 if (newItem.FileName == childDirectory)
                     filesListView.SelectedItem = newItem;
             }
-            if (!subdirectoriessOnly)
+            if (!subdirectoriesOnly)
             {
                 List<FileInfo> fileList = GetFilesInDirectory(di, filterMasks);
                 foreach (FileInfo fileInfoItem in fileList)
@@ -812,7 +812,7 @@ namespace SolriLia.CommonLibrary
 				previewControl.Visible = previewCheckBox.Checked;
 		}
 
-		private void menuItem2_Click(object sender, System.EventArgs e)
+		private void cancelMenuItem_Click(object sender, System.EventArgs e)
 		{
 			this.DialogResult = DialogResult.Cancel;
 		}
@@ -843,7 +843,7 @@ namespace SolriLia.CommonLibrary
 		private System.Windows.Forms.ComboBox filterComboBox;
 		private System.Windows.Forms.Panel previewAndOptionsPanel;
 		private System.Windows.Forms.MenuItem okMenuItem;
-		private System.Windows.Forms.MenuItem menuItem2;
+		private System.Windows.Forms.MenuItem cancelMenuItem;
 		private System.Windows.Forms.Button upButton;
 		private SolriLia.CommonLibrary.OwnerDrawnListBox filesListView;
 		private System.Windows.Forms.Label label2;
@@ -859,7 +859,7 @@ namespace SolriLia.CommonLibrary
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(CompleteFileDialog));
             this.mainMenu1 = new System.Windows.Forms.MainMenu();
             this.okMenuItem = new System.Windows.Forms.MenuItem();
-            this.menuItem2 = new System.Windows.Forms.MenuItem();
+            this.cancelMenuItem = new System.Windows.Forms.MenuItem();
             this.label1 = new System.Windows.Forms.Label();
             this.fileNameTextBox = new System.Windows.Forms.TextBox();
             this.filterLabel = new System.Windows.Forms.Label();
@@ -881,17 +881,17 @@ namespace SolriLia.CommonLibrary
             // mainMenu1
             // 
             this.mainMenu1.MenuItems.Add(this.okMenuItem);
-            this.mainMenu1.MenuItems.Add(this.menuItem2);
+            this.mainMenu1.MenuItems.Add(this.cancelMenuItem);
             // 
             // okMenuItem
             // 
             this.okMenuItem.Text = "OK";
             this.okMenuItem.Click += new System.EventHandler(this.okMenuItem_Click);
             // 
-            // menuItem2
+            // cancelMenuItem
             // 
-            this.menuItem2.Text = "Cancel";
-            this.menuItem2.Click += new System.EventHandler(this.menuItem2_Click);
+            this.cancelMenuItem.Text = "Cancel";
+            this.cancelMenuItem.Click += new System.EventHandler(this.cancelMenuItem_Click);
             // 
             // label1
             // 

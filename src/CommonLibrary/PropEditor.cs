@@ -89,10 +89,10 @@ namespace SolriLia.CommonLibrary {
       // With a single type, the top-level Add item is the sender and sits at index 0 of the main
       // menu, so types[0] is used. With several types, each submenu item's index matches its entry
       // in types.
-      int counter = mi.Parent.MenuItems.IndexOf( mi );
+      int typeIndex = mi.Parent.MenuItems.IndexOf( mi );
 
       // Each offered type needs a public parameterless constructor.
-      ConstructorInfo ci = this.types[counter].GetConstructor( new Type[0] );
+      ConstructorInfo ci = this.types[typeIndex].GetConstructor( new Type[0] );
       Object newObject = ci.Invoke( null );
 
       // The new object joins the list only when the edit reports true.
@@ -1223,7 +1223,7 @@ namespace SolriLia.CommonLibrary {
 
       f.Menu = new MainMenu();
 
-      List<Editor> panels = new List<Editor>();
+      List<Editor> editors = new List<Editor>();
       int top = 1;
       PropertyInfo[] pis = type.GetProperties();
       foreach( PropertyInfo pi in pis ) {
@@ -1243,7 +1243,7 @@ namespace SolriLia.CommonLibrary {
         SerializeAsNestedAttribute nestedAttr = 
           (SerializeAsNestedAttribute)System.Attribute.GetCustomAttribute( pi, typeof(SerializeAsNestedAttribute) );
         // Nested properties skip the read/write check because only their current value is read,
-        // and the button edits that object in place. They are not added to panels, so nothing is
+        // and the button edits that object in place. They are not added to editors, so nothing is
         // written back for them.
         if( nestedAttr != null ) {
           NestedButton nb = new NestedButton();
@@ -1328,7 +1328,7 @@ namespace SolriLia.CommonLibrary {
           // do we need an input pane?
           needInputPanel = needInputPanel || pe.RequiresKeyboardInput();
 
-          panels.Add( new Editor( pe, pi.Name, newControl, pi ) );
+          editors.Add( new Editor( pe, pi.Name, newControl, pi ) );
 
           // Rows are spaced 2 units apart.
           top += height+2;
@@ -1352,22 +1352,22 @@ namespace SolriLia.CommonLibrary {
 
 
       // Loops until every editor delivers a value and validation passes. If an editor reports
-      // failure, or FinalizeAndValidate returns false, more stays false and the same form is shown
+      // failure, or FinalizeAndValidate returns false, accepted stays false and the same form is shown
       // again with the user's entries intact. Properties set before a failing editor stay written
       // on obj.
-      bool more = false;
-      while( !more ) {
+      bool accepted = false;
+      while( !accepted ) {
         f.ShowDialog();
-        more = true;
-        foreach( Editor editor in panels ) {
-          Object newValue = editor.PropertyEditor.GetValueFromEditor( editor.Control, editor.PropertyName, obj, out more );
-          if( !more ) break;
+        accepted = true;
+        foreach( Editor editor in editors ) {
+          Object newValue = editor.PropertyEditor.GetValueFromEditor( editor.Control, editor.PropertyName, obj, out accepted );
+          if( !accepted ) break;
 
           editor.PropertyInfo.SetValue( obj, newValue, null );
         }
 
-        if( more && obj is IFinalizeAndValidate ) {
-          more = ((IFinalizeAndValidate)obj).FinalizeAndValidate();
+        if( accepted && obj is IFinalizeAndValidate ) {
+          accepted = ((IFinalizeAndValidate)obj).FinalizeAndValidate();
         }
       }
 

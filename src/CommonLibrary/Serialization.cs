@@ -637,15 +637,15 @@ namespace SolriLia.CommonLibrary
     /// <summary>
     /// Write all key/value pairs of a dictionary to a stream.
     /// </summary>
-    /// <param name="list">Dictionary whose pairs are written.</param>
+    /// <param name="dictionary">Dictionary whose pairs are written.</param>
     /// <param name="stream">Stream to save pairs to.</param>
-    public void SaveDictionary(IDictionary list, BinaryWriter stream)
+    public void SaveDictionary(IDictionary dictionary, BinaryWriter stream)
     {
-      foreach (DictionaryEntry o in list)
+      foreach (DictionaryEntry entry in dictionary)
       {
         stream.Write("New pair");
-        SaveValue(o.Key, true, stream, "dictionary key");
-        SaveValue(o.Value, true, stream, "dictionary value");
+        SaveValue(entry.Key, true, stream, "dictionary key");
+        SaveValue(entry.Value, true, stream, "dictionary value");
       }
       stream.Write("End of collection");
     }
@@ -653,16 +653,16 @@ namespace SolriLia.CommonLibrary
     /// <summary>
     /// Clear a dictionary, then read key/value pairs from a stream and add them to it.
     /// </summary>
-    /// <param name="list">Dictionary to add pairs to.</param>
+    /// <param name="dictionary">Dictionary to add pairs to.</param>
     /// <param name="stream">Stream to load pairs from.</param>
-    public void LoadDictionary(IDictionary list, BinaryReader stream)
+    public void LoadDictionary(IDictionary dictionary, BinaryReader stream)
     {
-      // clear list
-      list.Clear();
+      // clear dictionary
+      dictionary.Clear();
       // a generic dictionary names the types of its keys and values
-      Type dictionaryType = list.GetType().GetInterface("IDictionary`2");
+      Type dictionaryType = dictionary.GetType().GetInterface("IDictionary`2");
       Type[] pairTypes = dictionaryType == null ? new Type[] { typeof(object), typeof(object) } : dictionaryType.GetGenericArguments();
-      // get list entries
+      // get dictionary entries
       for (string name = stream.ReadString(); name != "End of collection"; name = stream.ReadString())
       {
         if (name != "New pair")
@@ -672,10 +672,10 @@ namespace SolriLia.CommonLibrary
         // read value
         object key = LoadValue(pairTypes[0], true, stream, "dictionary key");
         object value = LoadValue(pairTypes[1], true, stream, "dictionary value");
-        if (!list.Contains(key))
+        if (!dictionary.Contains(key))
         {
-          // add object to list
-          list.Add(key, value);
+          // add object to dictionary
+          dictionary.Add(key, value);
         }
       }
     }

@@ -652,15 +652,15 @@ namespace SolriLia.CommonLibrary
 			if (this.lineNum != 0 && this.maxElementsInLine*this.lineNum  == this.ChildElements.Count)
 			{
 				int elementIndex=ChildElements.IndexOf(element);
-				int elementsInLastColumn=elementIndex % this.maxElementsInLine;
-				if (this.maxElementsInLine - 1 != elementsInLastColumn)
+				int elementColumn=elementIndex % this.maxElementsInLine;
+				if (this.maxElementsInLine - 1 != elementColumn)
 				{
-					int spacesLeft=this.maxElementsInLine - 1 - elementsInLastColumn;
+					int spacesLeft=this.maxElementsInLine - 1 - elementColumn;
 					for(int i=0; i<spacesLeft;i++)
 					{
-						ToolPanelElement temp1 = this.ChildElements[this.ChildElements.Count-1];
+						ToolPanelElement lastElement = this.ChildElements[this.ChildElements.Count-1];
 						this.ChildElements.RemoveAt(this.ChildElements.Count-1);
-						this.ChildElements.Insert(0, temp1);
+						this.ChildElements.Insert(0, lastElement);
 					}
 
 					this.ElementLayout();
