@@ -18,13 +18,13 @@ namespace SolriLia.PocketPicture
         public AboutDialog()
         {
             this.InitializeComponent();
-			// This throws if the assembly has no AssemblyCopyrightAttribute, because q would be
-			// null.
-			AssemblyCopyrightAttribute q = (AssemblyCopyrightAttribute) Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyCopyrightAttribute));
+			// This throws if the assembly has no AssemblyCopyrightAttribute, because copyright would
+			// be null.
+			AssemblyCopyrightAttribute copyright = (AssemblyCopyrightAttribute) Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyCopyrightAttribute));
 			TextBox.Text = Assembly.GetExecutingAssembly().GetName().Name + " " + 
 				Assembly.GetExecutingAssembly().GetName().Version + 
 				"\r\n" + "Check for new versions and suggest new features at http://www.pocketpicture.example/." + "\r\n"
-				+ q.Copyright + "\r\n" +
+				+ copyright.Copyright + "\r\n" +
 				"This software is free, available under GNU Lesser General Public License, see license text at installation folder." + "\r\n"
 				+ "Portions Copyright (c) 2006 Jane Sample, John Placeholder and other contributors." + "\r\n"
 				+ "Portions Copyright (c) 2006 Microsoft Corporation. All Rights Reserved." + "\r\n"
@@ -35,7 +35,7 @@ namespace SolriLia.PocketPicture
 		/// Copies only the selection when one exists, otherwise the whole text. The handler is
 		/// wired to the "Copy to clipboard" menu item.
 		/// </summary>
-		private void button2_Click(object sender, System.EventArgs e)
+		private void menuItem2_Click(object sender, System.EventArgs e)
 		{
 			if (TextBox.SelectionLength > 0)
 			{
@@ -92,7 +92,7 @@ namespace SolriLia.PocketPicture
 			// menuItem2
 			// 
 			this.menuItem2.Text = "Copy to clipboard";
-			this.menuItem2.Click += new System.EventHandler(this.button2_Click);
+			this.menuItem2.Click += new System.EventHandler(this.menuItem2_Click);
 			// 
 			// AboutDialog
 			// 

@@ -31,20 +31,20 @@ namespace SolriLia.PocketPicture
       ColorBgra* pTargetPixel=(ColorBgra*)pTargetRow;
       pSourcePixel+=xs;
       pTargetPixel+=xs;
-      int num;
-      int temp=0;
+      int rowPart;
+      int xCoefficient=0;
       if ( circle )
       {
         // Weight drops with the squared distance from the centre line (or from the cap centre);
         // percent is 100 at the centre and 0 at half pen width.
-        num=(yn-lastMouseXY.Y)*(yn-lastMouseXY.Y);
+        rowPart=(yn-lastMouseXY.Y)*(yn-lastMouseXY.Y);
       }
       else
       {
-        // num/intL100 gives the signed distance to the segment line in thousandths... scaled so
+        // rowPart/intL100 gives the signed distance to the segment line in thousandths... scaled so
         // squaring it matches the circle branch's *100 scale.
-        num=(currX*lastMouseXY.Y-lastMouseXY.X*currY+yn*intDX)*1000;
-        temp=intDY*1000;
+        rowPart=(currX*lastMouseXY.Y-lastMouseXY.X*currY+yn*intDX)*1000;
+        xCoefficient=intDY*1000;
       }
       for ( int relX=xs;relX<=xe;relX++ )
       {
@@ -52,11 +52,11 @@ namespace SolriLia.PocketPicture
         if ( circle )
         {
           relPoint=relX-lastMouseXY.X;
-          relPoint=(relPoint*relPoint+num)*100;
+          relPoint=(relPoint*relPoint+rowPart)*100;
         }
         else
         {
-          relPoint=(num-relX*temp)/intL100;
+          relPoint=(rowPart-relX*xCoefficient)/intL100;
           relPoint*=relPoint;
         }
         relPoint=100-relPoint*4/Form.PenWidth/Form.PenWidth;

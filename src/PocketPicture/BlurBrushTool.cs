@@ -64,7 +64,7 @@ namespace SolriLia.PocketPicture
         /// sums, so moving one pixel right drops the leftmost column and reads only one new column.
         /// </summary>
         protected override unsafe void DrawLine(
-            byte* pSourceRow1,
+            byte* pSourceRow,
             byte* pTargetRow,
             int xstart,
             int xend,
@@ -76,7 +76,7 @@ namespace SolriLia.PocketPicture
             {
                 return;
             }
-            // The source pixels are read from sourceBmpData, not from pSourceRow1. The stride is
+            // The source pixels are read from sourceBmpData, not from pSourceRow. The stride is
             // used to step between rows because it can differ from Width * 4.
             byte* pSource = (byte*)this.sourceBmpData.Scan0.ToPointer();
             int sourceStride = this.sourceBmpData.Stride;
@@ -277,16 +277,16 @@ namespace SolriLia.PocketPicture
                 }
                 else
                 {
-                    int cs = (int)(sumAlphaByWeight / sumWeightedRowSum);
-                    int ct = (int)(sumBByWeight / sumWeightedSum);
-                    int cu = (int)(sumGByWeight / sumWeightedSum);
-                    int cv = (int)(sumRByWeight / sumWeightedSum);
+                    int ca = (int)(sumAlphaByWeight / sumWeightedRowSum);
+                    int cb = (int)(sumBByWeight / sumWeightedSum);
+                    int cg = (int)(sumGByWeight / sumWeightedSum);
+                    int cr = (int)(sumRByWeight / sumWeightedSum);
 
                     *pTarget = ColorBgra.FromRgba(
-                        Utility.ClampToByte(cv),
-                        Utility.ClampToByte(cu),
-                        Utility.ClampToByte(ct),
-                        Utility.ClampToByte(cs));
+                        Utility.ClampToByte(cr),
+                        Utility.ClampToByte(cg),
+                        Utility.ClampToByte(cb),
+                        Utility.ClampToByte(ca));
                 }
                 ++pTarget;
             }

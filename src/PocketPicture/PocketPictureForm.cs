@@ -1516,7 +1516,7 @@ namespace SolriLia.PocketPicture
 		/// <summary>
 		/// Picture mouse down event, main handler for all populated pictures.
 		/// </summary>
-		private void bitmapZoomer1_BitmapMouseDown(int x, int y)
+		private void BitmapZoomer_BitmapMouseDown(int x, int y)
 		{
 			mode.MouseDown (x, y);
 		}
@@ -1538,9 +1538,9 @@ namespace SolriLia.PocketPicture
 		public void PushToUndo ()
 		{
 			// Any new change makes the redo history invalid, so its bitmaps are disposed.
-			foreach (Bitmap undoBufferBitmap in redoStack)
+			foreach (Bitmap redoBufferBitmap in redoStack)
 			{
-				undoBufferBitmap.Dispose();
+				redoBufferBitmap.Dispose();
 			}
 			redoStack.Clear();
 			
@@ -1645,25 +1645,25 @@ namespace SolriLia.PocketPicture
 		/// </summary>
 		public bool SaveAs ()
 		{
-			String fili = "Bitmap file (*.bmp)|*.bmp|GIF file (*.gif)|*.gif|JPEG file (*.jpg)|*.jpg|PNG file (*.png)|*.png";
+			String filter = "Bitmap file (*.bmp)|*.bmp|GIF file (*.gif)|*.gif|JPEG file (*.jpg)|*.jpg|PNG file (*.png)|*.png";
 			// FilterIndex is 1-based, in the order of the filter string. 0 is used when there is
 			// no name, and any name that is not gif, jpg or bmp, including an empty one, selects
 			// PNG (4).
-			int filIndex = 0;
+			int filterIndex = 0;
 			if (fileName != null)
 			{
 				string lowerName = fileName.ToLower();
-				if (lowerName.EndsWith ("gif")) filIndex = 2;
-				else if (lowerName.EndsWith ("jpg")) filIndex = 3;
-				else if (lowerName.EndsWith ("bmp")) filIndex = 1;
-				else filIndex = 4;
+				if (lowerName.EndsWith ("gif")) filterIndex = 2;
+				else if (lowerName.EndsWith ("jpg")) filterIndex = 3;
+				else if (lowerName.EndsWith ("bmp")) filterIndex = 1;
+				else filterIndex = 4;
 			}
 			if (useStandartFileDialog)
 			{
 				SaveFileDialog sfd = new SaveFileDialog();
 				sfd.InitialDirectory = "My Pictures";
-				sfd.Filter = fili;
-				sfd.FilterIndex = filIndex;
+				sfd.Filter = filter;
+				sfd.FilterIndex = filterIndex;
 				sfd.FileName = this.fileName;
 			
 				if (sfd.ShowDialog() == DialogResult.OK)
@@ -1679,8 +1679,8 @@ namespace SolriLia.PocketPicture
 				cfd.PreviewControl = new FileDialogPicturePreview();
 				cfd.SaveAsDialog = true;
 				cfd.OverwritePrompt = true;
-				cfd.Filter = fili;
-				cfd.FilterIndex = filIndex;
+				cfd.Filter = filter;
+				cfd.FilterIndex = filterIndex;
 				if (!string.IsNullOrEmpty(this.fileName)) cfd.FileName = this.fileName;
 			
 				if (cfd.ShowDialog() == DialogResult.OK)
@@ -2166,7 +2166,7 @@ namespace SolriLia.PocketPicture
 			this.BitmapZoomer.YSmallChange = 0;
 			this.BitmapZoomer.ZoomFactor = 5;
 			this.BitmapZoomer.ZoomFactorChanged += new System.EventHandler(this.BitmapZoomer_ZoomFactorChanged);
-			this.BitmapZoomer.BitmapMouseDown += new SolriLia.PocketPicture.BitmapMouseDownHandler(this.bitmapZoomer1_BitmapMouseDown);
+			this.BitmapZoomer.BitmapMouseDown += new SolriLia.PocketPicture.BitmapMouseDownHandler(this.BitmapZoomer_BitmapMouseDown);
 			this.BitmapZoomer.BitmapMouseMove += new SolriLia.PocketPicture.BitmapMouseDownHandler(this.BitmapZoomer_BitmapMouseMove);
 			this.BitmapZoomer.BitmapMouseUp += new SolriLia.PocketPicture.BitmapMouseDownHandler(this.BitmapZoomer_BitmapMouseUp);
 			
